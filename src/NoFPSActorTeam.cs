@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Stores the team id, which is 0 until set, and returns it on request.
+/// </summary>
+public class NoFPSActorTeam : MonoBehaviour
+{
+	private int mTeamId;
+
+	private void Awake()
+	{
+		base.gameObject.GetComponent<NoFPSActor>().HandleTeamId += OnTeamId;
+		base.gameObject.GetComponent<NoFPSActor>().HandleTeamIdRequest += OnTeamIdRequest;
+	}
+
+	private void OnTeamId(int inT)
+	{
+		mTeamId = inT;
+	}
+
+	private void OnTeamIdRequest(ref int inT)
+	{
+		inT = mTeamId;
+	}
+}

@@ -1,0 +1,57 @@
+using UnityEngine;
+
+public class NoUtilTime{	
+	public int mHours;
+	public int mMinutes;
+	public int mSeconds;
+	public int mTenths;
+	public int mHundreths;
+	public int mThousanths;
+
+	public NoUtilTime(int inHours, int inMinutes, int inSeconds, int inTenths, int inHundreths, int inThousanths){
+		mHours = inHours;
+		mMinutes = inMinutes;
+		mSeconds = inSeconds;
+		mTenths = inTenths;
+		mHundreths = inHundreths;
+		mThousanths = inThousanths;
+	}
+
+	public static float GetFloat(NoUtilTime inTime){
+		float retVal = 0;
+		retVal += (inTime.mHours * 3600);
+		retVal += (inTime.mMinutes * 60);
+		retVal += (inTime.mSeconds);
+		retVal += (inTime.mTenths * 0.1f);
+		retVal += (inTime.mHundreths * 0.01f);
+		retVal += (inTime.mThousanths * 0.001f);
+		return retVal;
+	}
+
+	public static NoUtilTime GetTime(float inSeconds){
+		NoUtilTime retVal = new NoUtilTime(0,0,0,0,0,0);
+		retVal.mHours = (int)(inSeconds / 3600);
+		inSeconds -= (retVal.mHours * 3600);
+		retVal.mMinutes = (int)(inSeconds / 60);
+		inSeconds -= (retVal.mMinutes * 60);
+		retVal.mSeconds = (int)(inSeconds);
+		inSeconds -= (retVal.mSeconds);
+		retVal.mTenths = (int)(inSeconds / 0.1f);
+		inSeconds -= (retVal.mTenths * 0.1f);
+		retVal.mHundreths = (int)(inSeconds / 0.01f);
+		inSeconds -= (retVal.mHundreths * 0.01f);
+		retVal.mThousanths = (int)(inSeconds / 0.001f);
+		inSeconds -= (retVal.mHundreths * 0.001f);
+		return retVal;
+	}
+
+	public static void Log(NoUtilTime inTime){
+		NoDebug.Log(
+			"H:" + inTime.mHours, 
+			"M:" + inTime.mMinutes,
+			"S:" + inTime.mSeconds,
+			"T:" + inTime.mTenths,
+			"H:" + inTime.mHundreths,
+		    "T:" + inTime.mThousanths);
+	}
+}
