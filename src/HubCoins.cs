@@ -78,22 +78,22 @@ public class HubCoins : MonoBehaviour
 
 	void OnCoinButton0()
 	{
-		CoinPurchase.PurchaseCoins( 0 );
+		StorePurchase.PurchaseCoins( 0 );
 	}
 
 	void OnCoinButton1()
 	{
-		CoinPurchase.PurchaseCoins( 1 );
+		StorePurchase.PurchaseCoins( 1 );
 	}
 
 	void OnCoinButton2()
 	{
-		CoinPurchase.PurchaseCoins( 2 );
+		StorePurchase.PurchaseCoins( 2 );
 	}
 
 	void OnCoinButton3()
 	{
-		CoinPurchase.PurchaseCoins( 3 );
+		StorePurchase.PurchaseCoins( 3 );
 	}
 
 	void OnCoinCountRequest( ref int inT )

@@ -191,6 +191,8 @@ public class NoStore : MonoBehaviour {
 	}
 	
 	public void RestorePurchases (){
+		GoogleIAB.queryInventory(GetProductIds());
+		mIsProductListProcessing = true;
 	}
 
 	void OnEnable(){

@@ -1,8 +1,8 @@
 using UnityEngine;
 
-public class CoinPurchase : MonoBehaviour
+public class StorePurchase : MonoBehaviour
 {
-	static CoinPurchase sInstance;
+	static StorePurchase sInstance;
 
 	void Awake()
 	{
@@ -15,6 +15,13 @@ public class CoinPurchase : MonoBehaviour
 
 	void OnTransactionSuccess( ProductInfo inProductInfo )
 	{
+		// The non-consumable product is the one that removes the ads.
+		if (!inProductInfo.mIsConsumable)
+		{
+			NoStats.Instance().GetBoolStat( "IsAds" ).SetStat( false, true );
+			return;
+		}
+
 		NoStatInt coint_stat = NoStats.Instance().GetIntStat( "Coins" );
 		// Credits the purchased product's value onto the saved "Coins" stat; the menu redraws only
 		// if a Hub exists.
@@ -35,5 +42,25 @@ public class CoinPurchase : MonoBehaviour
 		}
 
 		NoStore.sInstance.Purchase( inId );
+	}
+
+	/// <summary>
+	/// Buys the store's non-consumable product.
+	/// </summary>
+	public static void PurchaseNoAds()
+	{
+		if (sInstance == null)
+		{
+			return;
+		}
+
+		for (int i = 0; i < NoStore.sInstance.mProductInfos.Count; i++)
+		{
+			if (!NoStore.sInstance.mProductInfos[i].mIsConsumable)
+			{
+				NoStore.sInstance.Purchase( NoStore.sInstance.mProductInfos[i].mProductId );
+				return;
+			}
+		}
 	}
 }
