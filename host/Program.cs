@@ -27,6 +27,7 @@ namespace Host
             StandIn.SetPersistentDataPath(inPrefsFolder);
             if (Resources.Load("Sound/Sfx") == null)
             {
+                VehicleAssets.Add();
                 HubScenes.AddAssets();
                 GameScene.AddAssets();
             }
