@@ -170,6 +170,7 @@ namespace Host
                     return;
                 }
             }
+            Application.Quit();
         }
     }
 }

@@ -12,15 +12,8 @@ public class NoAdsChartboost : MonoBehaviour
 
   void Awake()
   {
-    if (sInstance == null)
-    {
-      sInstance = this;
-      DontDestroyOnLoad(gameObject);
-    }
-    else if (sInstance != this)
-    {
-      Destroy(gameObject);
-    }
+    sInstance = this;
+    DontDestroyOnLoad(gameObject);
   }
 
   /// <summary>

@@ -11,15 +11,8 @@ public class NoGameCenter : MonoBehaviour
 
   void Awake()
   {
-    if (sInstance == null)
-    {
-      sInstance = this;
-      DontDestroyOnLoad(gameObject);
-    }
-    else if (sInstance != this)
-    {
-      Destroy(gameObject);
-    }
+    sInstance = this;
+    DontDestroyOnLoad(gameObject);
   }
 
   public void ReportScore(long inScore, string inLeaderboardId)

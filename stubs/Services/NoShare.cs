@@ -7,15 +7,8 @@ public class NoShare : MonoBehaviour
 
   void Awake()
   {
-    if (sInstance == null)
-    {
-      sInstance = this;
-      DontDestroyOnLoad(gameObject);
-    }
-    else if (sInstance != this)
-    {
-      Destroy(gameObject);
-    }
+    sInstance = this;
+    DontDestroyOnLoad(gameObject);
   }
 
   public void Share(string inText, string inUrl, string inCaption, bool inIsScreenshot)

@@ -168,9 +168,11 @@ namespace UnityEngine
 
         public static string persistentDataPath { get; internal set; }
 
+        /// <summary>Unity writes the PlayerPrefs to disk on quit.</summary>
         public static void Quit()
         {
             sIsQuitRequested = true;
+            PlayerPrefs.Save();
         }
 
         public static void OpenURL(string inUrl)

@@ -40,6 +40,10 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(inType, true);
             c.mGameObject = inGo;
             inGo.mComponents.Add(c);
+            if (c is MonoBehaviour)
+            {
+                Serializer.Normalize(c, 0);
+            }
             if (c is MonoBehaviour && !inGo.mIsAsset)
             {
                 sBehaviours.Add((MonoBehaviour)c);
