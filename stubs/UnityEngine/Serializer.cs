@@ -27,7 +27,7 @@ namespace UnityEngine
                     | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool isKept = f.IsPublic || f.IsDefined(typeof(SerializeField), false);
-                    if (isKept && !f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (isKept && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                     {
                         fields.Add(f);
                     }
