@@ -16,10 +16,6 @@ namespace UnityEngine.Networking
 
     public class NetworkBehaviour : MonoBehaviour
     {
-        public bool isServer
-        {
-            get { return true; }
-        }
 
         public bool isClient
         {

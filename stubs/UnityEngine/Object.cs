@@ -235,12 +235,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool inIsIncludeInactive = false)
-        {
-            T[] found = GetComponentsInChildren<T>(inIsIncludeInactive);
-            return found.Length > 0 ? found[0] : default(T);
-        }
-
         /// <summary>This object and every descendant, depth first; inactive ones only if asked.</summary>
         public T[] GetComponentsInChildren<T>(bool inIsIncludeInactive = false)
         {
@@ -262,10 +256,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string inTag)
-        {
-            return tag == inTag;
-        }
     }
 
     public class Component : Object
@@ -310,20 +300,11 @@ namespace UnityEngine
             return mGameObject.GetComponents<T>();
         }
 
-        public T GetComponentInChildren<T>(bool inIsIncludeInactive = false)
-        {
-            return mGameObject.GetComponentInChildren<T>(inIsIncludeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>(bool inIsIncludeInactive = false)
         {
             return mGameObject.GetComponentsInChildren<T>(inIsIncludeInactive);
         }
 
-        public bool CompareTag(string inTag)
-        {
-            return mGameObject.tag == inTag;
-        }
     }
 
     public class Behaviour : Component
@@ -361,15 +342,6 @@ namespace UnityEngine
             return World.StartCoroutine(this, inRoutine);
         }
 
-        public void StopCoroutine(Coroutine inRoutine)
-        {
-            World.StopCoroutines(this, inRoutine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            World.StopCoroutines(this, null);
-        }
     }
 
     public class YieldInstruction
@@ -400,12 +372,6 @@ namespace UnityEngine
     {
         World,
         Self
-    }
-
-    public enum SendMessageOptions
-    {
-        RequireReceiver,
-        DontRequireReceiver
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -228,8 +228,6 @@ namespace UnityEngine
         float mElapsed;
         float mStartTime;
 
-        public int particleCount { get; private set; }
-
         public bool isPlaying
         {
             get { return mIsPlaying && (loop || Time.time - mStartTime < duration); }
@@ -253,7 +251,6 @@ namespace UnityEngine
 
         public void Emit(int inCount)
         {
-            particleCount += inCount;
         }
 
         public void Simulate(float inTime)

@@ -31,11 +31,6 @@ namespace UnityEngine
             return Array.IndexOf(sNames, inName);
         }
 
-        public static string LayerToName(int inLayer)
-        {
-            return sNames[inLayer] ?? string.Empty;
-        }
-
         public static int GetMask(params string[] inNames)
         {
             int mask = 0;

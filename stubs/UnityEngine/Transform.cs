@@ -196,11 +196,6 @@ namespace UnityEngine
             return rotation * inDirection;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 inDirection)
-        {
-            return Quaternion.Inverse(rotation) * inDirection;
-        }
-
         public void Translate(Vector3 inTranslation, Space inRelativeTo = Space.Self)
         {
             position += inRelativeTo == Space.Self ? TransformDirection(inTranslation) : inTranslation;
@@ -228,10 +223,6 @@ namespace UnityEngine
             Rotate(new Vector3(inX, inY, inZ), inRelativeTo);
         }
 
-        public void LookAt(Vector3 inWorldPosition)
-        {
-            rotation = Quaternion.LookRotation(inWorldPosition - position);
-        }
     }
 
     /// <summary>The transform of UI objects; its size is kept along each axis.</summary>

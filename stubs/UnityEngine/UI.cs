@@ -15,11 +15,6 @@ namespace UnityEngine.Events
             mListeners.Add(inAction);
         }
 
-        public void RemoveListener(UnityAction inAction)
-        {
-            mListeners.Remove(inAction);
-        }
-
         public void Invoke()
         {
             foreach (UnityAction action in mListeners.ToArray())

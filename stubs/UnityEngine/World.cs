@@ -277,11 +277,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour inOwner, Coroutine inRoutine)
-        {
-            sCoroutines.RemoveAll(co => co.mOwner == inOwner && (inRoutine == null || co == inRoutine));
-        }
-
         /// <summary>Runs the routine to its next yield and records what it waits for.</summary>
         static void Step(Coroutine inCo)
         {
