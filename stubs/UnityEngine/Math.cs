@@ -412,60 +412,23 @@ namespace UnityEngine
 
         public static float Min(params float[] values)
         {
-            if (values.Length == 0)
-            {
-                return 0f;
-            }
             float m = values[0];
-            for (int i = 1; i < values.Length; i++)
+            foreach (float v in values)
             {
-                m = Min(m, values[i]);
-            }
-            return m;
-        }
-
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0;
-            }
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                m = Min(m, values[i]);
+                m = Min(m, v);
             }
             return m;
         }
 
         public static float Max(params float[] values)
         {
-            if (values.Length == 0)
-            {
-                return 0f;
-            }
             float m = values[0];
-            for (int i = 1; i < values.Length; i++)
+            foreach (float v in values)
             {
-                m = Max(m, values[i]);
+                m = Max(m, v);
             }
             return m;
         }
-
-        public static int Max(params int[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0;
-            }
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                m = Max(m, values[i]);
-            }
-            return m;
-        }
-
     }
 
     public struct Color
