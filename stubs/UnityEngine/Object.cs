@@ -71,21 +71,12 @@ namespace UnityEngine
             return (T)Instantiate((Object)inOriginal);
         }
 
-        /// <summary>
-        /// A game object (or a component's game object) is copied with its whole tree; any other
-        /// object is copied on its own.
-        /// </summary>
+        /// <summary>A game object is copied with its whole tree; any other object is copied on its own.</summary>
         public static Object Instantiate(Object inOriginal)
         {
             if (inOriginal is GameObject)
             {
                 return World.CloneTree((GameObject)inOriginal);
-            }
-            if (inOriginal is Component)
-            {
-                Component c = (Component)inOriginal;
-                GameObject copy = World.CloneTree(c.gameObject);
-                return copy.mComponents[c.gameObject.mComponents.IndexOf(c)];
             }
             Object clone = inOriginal.CloneObject();
             clone.name = inOriginal.name + "(Clone)";
@@ -113,12 +104,10 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                foreach (Component c in go.mComponents)
+                Component c = go.GetComponent(inType);
+                if (c != null)
                 {
-                    if (!c.mIsDestroyed && inType.IsInstanceOfType(c))
-                    {
-                        return c;
-                    }
+                    return c;
                 }
             }
             return null;
@@ -255,7 +244,6 @@ namespace UnityEngine
                 CollectInChildren(inGo.mTransform.GetChild(i).gameObject, inIsIncludeInactive, inFound);
             }
         }
-
     }
 
     public class Component : Object
@@ -279,20 +267,9 @@ namespace UnityEngine
             set { mGameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return mGameObject.tag; }
-            set { mGameObject.tag = value; }
-        }
-
         public T GetComponent<T>()
         {
             return mGameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type inType)
-        {
-            return mGameObject.GetComponent(inType);
         }
 
         public T[] GetComponents<T>()
@@ -304,7 +281,6 @@ namespace UnityEngine
         {
             return mGameObject.GetComponentsInChildren<T>(inIsIncludeInactive);
         }
-
     }
 
     public class Behaviour : Component
@@ -341,7 +317,6 @@ namespace UnityEngine
         {
             return World.StartCoroutine(this, inRoutine);
         }
-
     }
 
     public class YieldInstruction
@@ -351,11 +326,9 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour mOwner;
-        internal Stack<IEnumerator> mRoutines = new Stack<IEnumerator>();
-        internal bool mIsDone;
+        internal IEnumerator mRoutine;
         internal int mYieldFrame;
         internal float mResumeTime;
-        internal Coroutine mWaitFor;
     }
 
     public sealed class WaitForSeconds : YieldInstruction

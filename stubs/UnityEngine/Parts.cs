@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        [field: SerializeField] public bool orthographic { get; set; } = true;
         [field: SerializeField] public float orthographicSize { get; set; } = 5.0f;
 
         /// <summary>The enabled, active camera tagged MainCamera.</summary>
@@ -178,7 +177,7 @@ namespace UnityEngine
         Vector2[] mUv = new Vector2[0];
         int[] mTriangles = new int[0];
 
-        public Bounds bounds { get; set; }
+        public Bounds bounds { get; private set; }
 
         /// <summary>A copy each time, as Unity gives; setting them recalculates the bounds.</summary>
         public Vector3[] vertices
@@ -208,7 +207,7 @@ namespace UnityEngine
             get { return mVertices.Length; }
         }
 
-        public void RecalculateBounds()
+        void RecalculateBounds()
         {
             Bounds b = new Bounds(mVertices.Length > 0 ? mVertices[0] : Vector3.zero, Vector3.zero);
             foreach (Vector3 v in mVertices)
@@ -223,14 +222,13 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         [field: SerializeField] public float duration { get; set; } = 5.0f;
-        [field: SerializeField] public bool loop { get; set; }
         bool mIsPlaying;
         float mElapsed;
         float mStartTime;
 
         public bool isPlaying
         {
-            get { return mIsPlaying && (loop || Time.time - mStartTime < duration); }
+            get { return mIsPlaying && Time.time - mStartTime < duration; }
         }
 
         public void Play()
@@ -241,12 +239,6 @@ namespace UnityEngine
                 mElapsed = 0.0f;
                 mIsPlaying = true;
             }
-        }
-
-        public void Stop()
-        {
-            mIsPlaying = false;
-            mElapsed = 0.0f;
         }
 
         public void Emit(int inCount)

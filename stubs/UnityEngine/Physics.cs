@@ -65,11 +65,6 @@ namespace UnityEngine
         {
             get { return collider == null ? null : collider.transform; }
         }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider == null ? null : collider.attachedRigidbody; }
-        }
     }
 
     public class Collider : Component
@@ -269,7 +264,7 @@ namespace UnityEngine
         [field: SerializeField] public bool isKinematic { get; set; }
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public float maxAngularVelocity { get; set; } = 7.0f;
+        const float kMaxAngularVelocity = 7.0f;
 
         static Vector3 Change(Vector3 inForce, ForceMode inMode, float inMass)
         {
@@ -299,12 +294,15 @@ namespace UnityEngine
             AddForce(new Vector3(inX, inY, inZ), inMode);
         }
 
-        /// <summary>The body's inertia is taken as its mass about every axis.</summary>
+        /// <summary>
+        /// The body's inertia is taken as its mass about every axis; the spin is capped at Unity's
+        /// default maximum angular velocity.
+        /// </summary>
         public void AddTorque(Vector3 inTorque, ForceMode inMode = ForceMode.Force)
         {
             if (!isKinematic)
             {
-                angularVelocity = Vector3.ClampMagnitude(angularVelocity + Change(inTorque, inMode, mass), maxAngularVelocity);
+                angularVelocity = Vector3.ClampMagnitude(angularVelocity + Change(inTorque, inMode, mass), kMaxAngularVelocity);
             }
         }
 

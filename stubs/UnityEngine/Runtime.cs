@@ -70,32 +70,20 @@ namespace UnityEngine
                 PointerEventData data = new PointerEventData(tap);
                 foreach (MonoBehaviour mb in World.sBehaviours.ToArray())
                 {
-                    if (mb is IPointerDownHandler && mb.isActiveAndEnabled && !mb.mIsDestroyed)
+                    if (mb is IPointerDownHandler && mb.isActiveAndEnabled)
                     {
-                        Call(() => ((IPointerDownHandler)mb).OnPointerDown(data));
+                        World.Send(mb, "OnPointerDown", data);
                     }
                 }
                 foreach (MonoBehaviour mb in World.sBehaviours.ToArray())
                 {
-                    if (mb is IPointerClickHandler && mb.isActiveAndEnabled && !mb.mIsDestroyed)
+                    if (mb is IPointerClickHandler && mb.isActiveAndEnabled)
                     {
-                        Call(() => ((IPointerClickHandler)mb).OnPointerClick(data));
+                        World.Send(mb, "OnPointerClick", data);
                     }
                 }
             }
             sTaps.Clear();
-        }
-
-        static void Call(Action inAction)
-        {
-            try
-            {
-                inAction();
-            }
-            catch (Exception e)
-            {
-                World.LogException(e);
-            }
         }
 
         internal static void EndFrame()
@@ -274,11 +262,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static T Load<T>(string inPath) where T : Object
-        {
-            return Load(inPath) as T;
         }
 
         /// <summary>Every asset at the path or in the folder at the path, subfolders included.</summary>

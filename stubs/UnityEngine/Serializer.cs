@@ -40,8 +40,7 @@ namespace UnityEngine
         static bool IsSerializableClass(Type inType)
         {
             return inType.IsClass && !typeof(Object).IsAssignableFrom(inType) && inType.Assembly != typeof(object).Assembly
-                && !inType.IsArray && inType.IsDefined(typeof(SerializableAttribute), false)
-                && !typeof(Delegate).IsAssignableFrom(inType);
+                && inType.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static bool IsList(Type inType)
@@ -101,7 +100,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Objects in the copied tree map to their copies; other objects are shared.</summary>
+        /// <summary>
+        /// Objects in the copied tree map to their copies; other objects are shared; values (structs
+        /// included) are copied as they are.
+        /// </summary>
         static object CopyValue(object inValue, Dictionary<Object, Object> inMap, int inDepth)
         {
             if (inValue == null || inDepth > kMaxDepth)
@@ -133,10 +135,9 @@ namespace UnityEngine
                 }
                 return list;
             }
-            if (IsSerializableClass(type) || (type.IsValueType && !type.IsPrimitive && !type.IsEnum
-                && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(Object).Assembly))
+            if (IsSerializableClass(type))
             {
-                object copy = type.IsValueType ? inValue : Activator.CreateInstance(type, true);
+                object copy = Activator.CreateInstance(type, true);
                 foreach (FieldInfo f in GetFields(type))
                 {
                     f.SetValue(copy, CopyValue(f.GetValue(inValue), inMap, inDepth + 1));

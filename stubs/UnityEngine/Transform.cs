@@ -47,12 +47,6 @@ namespace UnityEngine
             get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 localEulerAngles
         {
             get { return mLocalRotation.eulerAngles; }
@@ -77,7 +71,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return mParent; }
-            set { SetParent(value, true); }
         }
 
         public Transform root
@@ -93,11 +86,6 @@ namespace UnityEngine
         public Transform GetChild(int inIndex)
         {
             return mChildren[inIndex];
-        }
-
-        public void SetParent(Transform inParent)
-        {
-            SetParent(inParent, true);
         }
 
         public void SetParent(Transform inParent, bool inIsWorldPositionStays)

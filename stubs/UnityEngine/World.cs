@@ -40,15 +40,15 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(inType, true);
             c.mGameObject = inGo;
             inGo.mComponents.Add(c);
-            if (c is MonoBehaviour)
+            if (inGo.mIsAsset)
             {
-                Serializer.Normalize(c, 0);
+                return c;
             }
-            if (c is MonoBehaviour && !inGo.mIsAsset)
+            if (c is MonoBehaviour)
             {
                 sBehaviours.Add((MonoBehaviour)c);
             }
-            else if (!inGo.mIsAsset)
+            else
             {
                 Physics.Register(c);
             }
@@ -271,59 +271,40 @@ namespace UnityEngine
             }
             Coroutine co = new Coroutine();
             co.mOwner = inOwner;
-            co.mRoutines.Push(inRoutine);
+            co.mRoutine = inRoutine;
             sCoroutines.Add(co);
             Step(co);
             return co;
         }
 
-        /// <summary>Runs the routine to its next yield and records what it waits for.</summary>
+        /// <summary>Runs the routine to its next yield and records what it waits for: a frame or scaled seconds.</summary>
         static void Step(Coroutine inCo)
         {
-            while (true)
+            bool isMoved;
+            try
             {
-                IEnumerator routine = inCo.mRoutines.Peek();
-                bool isMoved;
-                try
-                {
-                    isMoved = routine.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    LogException(e);
-                    inCo.mIsDone = true;
-                    sCoroutines.Remove(inCo);
-                    return;
-                }
-                if (!isMoved)
-                {
-                    inCo.mRoutines.Pop();
-                    if (inCo.mRoutines.Count == 0)
-                    {
-                        inCo.mIsDone = true;
-                        sCoroutines.Remove(inCo);
-                        return;
-                    }
-                    continue;
-                }
-                object current = routine.Current;
-                if (current is IEnumerator)
-                {
-                    inCo.mRoutines.Push((IEnumerator)current);
-                    continue;
-                }
-                inCo.mYieldFrame = sFrame;
-                inCo.mWaitFor = current as Coroutine;
-                inCo.mResumeTime = current is WaitForSeconds ? Time.time + ((WaitForSeconds)current).mSeconds : 0.0f;
+                isMoved = inCo.mRoutine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                LogException(e);
+                isMoved = false;
+            }
+            if (!isMoved)
+            {
+                sCoroutines.Remove(inCo);
                 return;
             }
+            WaitForSeconds wait = inCo.mRoutine.Current as WaitForSeconds;
+            inCo.mYieldFrame = sFrame;
+            inCo.mResumeTime = wait != null ? Time.time + wait.mSeconds : 0.0f;
         }
 
         static void RunCoroutines()
         {
             foreach (Coroutine co in sCoroutines.ToArray())
             {
-                if (co.mIsDone || !sCoroutines.Contains(co))
+                if (!sCoroutines.Contains(co))
                 {
                     continue;
                 }
@@ -332,8 +313,7 @@ namespace UnityEngine
                     sCoroutines.Remove(co);
                     continue;
                 }
-                if (co.mYieldFrame < sFrame && Time.time >= co.mResumeTime
-                    && (co.mWaitFor == null || co.mWaitFor.mIsDone))
+                if (co.mYieldFrame < sFrame && Time.time >= co.mResumeTime)
                 {
                     Step(co);
                 }
@@ -436,10 +416,9 @@ namespace UnityEngine
             GameObject go = inObject as GameObject;
             if (go == null)
             {
-                Component c = inObject as Component;
-                if (c != null)
+                if (inObject is Component)
                 {
-                    DestroyComponent(c);
+                    DestroyComponent((Component)inObject);
                 }
                 inObject.mIsDestroyed = true;
                 return;
