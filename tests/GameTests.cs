@@ -143,6 +143,25 @@ public class GameTests
   }
 
   [Fact]
+  public void ThePieceAfterATurnHeadsTheTurnsWayAndThePlayerKeepsItsLane()
+  {
+    StartRun(14);
+    Track track = UnityEngine.Object.FindObjectOfType<Track>();
+    Host.Program.Run("tap 200 300");
+    WaitUntil(() => Current().mDir == Section.Dir.kLeft);
+    Section turn = Current();
+    Section next = null;
+    track.RequestNextSection(ref next, turn);
+    Vector3 exit = turn.transform.Find("Connect").forward;
+    Assert.InRange(Vector3.Distance(exit, next.transform.forward), 0.0f, 0.01f);
+    Assert.InRange(Vector3.Distance(exit, turn.transform.forward), 1.4f, 1.42f);
+
+    WaitUntil(() => Current() == next);
+    Host.Program.Wait(0.1f);
+    Assert.Equal(0, Lane());
+  }
+
+  [Fact]
   public void TapsChangeLaneAfterGoUpToTheEdges()
   {
     StartGame(14);
