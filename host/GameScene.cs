@@ -1,4 +1,5 @@
-// The Game scene and the section, item and player assets it uses, as scenes.md describes them.
+// The Game scene and the section, item and player assets it uses: what Unity's scene and prefab
+// files would hold, in the plainest form that gives every script the objects and names it looks up.
 using System;
 using UnityEngine;
 using UnityEngine.UI;

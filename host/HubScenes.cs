@@ -1,4 +1,5 @@
-// The Splash, Loader and Hub scenes and the assets they use, as scenes.md describes them.
+// The Splash, Loader and Hub scenes and the assets they use: what Unity's scene and prefab files
+// would hold, in the plainest form that gives every script the objects and names it looks up.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;

@@ -71,21 +71,6 @@ namespace Host
             return false;
         }
 
-        /// <summary>Presses the UI Button of that name.</summary>
-        public static bool Press(string inName)
-        {
-            foreach (Button button in StandIn.FindAll<Button>())
-            {
-                if (button.name == inName && button.enabled)
-                {
-                    button.onClick.Invoke();
-                    StandIn.Step(kFrameTime);
-                    return true;
-                }
-            }
-            return false;
-        }
-
         /// <summary>The key goes down in one frame and comes up in the next.</summary>
         public static void Key(KeyCode inKey)
         {
@@ -135,11 +120,13 @@ namespace Host
                 case "click":
                     isKnown = Click(words[1]);
                     break;
-                case "press":
-                    isKnown = Press(words[1]);
-                    break;
                 case "key":
-                    Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                    KeyCode key;
+                    isKnown = Enum.TryParse(words[1], out key);
+                    if (isKnown)
+                    {
+                        Key(key);
+                    }
                     break;
                 case "quit":
                     Application.Quit();

@@ -61,6 +61,7 @@ public class HubNewVehicle : MonoBehaviour
         // The panel is hidden before buttons become clickable again, so taps cannot reach the hub
         // under it.
         mGameObject.SetActive( false );
+        inTransform.localScale = scale;
 
         GetComponent<Hub>().FireIsButtonsClickable( true );
     }

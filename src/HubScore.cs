@@ -144,7 +144,8 @@ public class HubScore : MonoBehaviour
 
 		string leaderboardId = string.Empty;
 
-		leaderboardId = "YOUR_LEADERBOARD_ID";
+		leaderboardId = Application.platform == RuntimePlatform.IPhonePlayer ? "world.highscore" :
+			Application.platform == RuntimePlatform.Android ? "YOUR_ANDROID_LEADERBOARD_ID" : string.Empty;
 		
 		//--------------------//
 

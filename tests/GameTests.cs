@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -97,6 +98,20 @@ public class GameTests
     item.SetActive(true);
     Host.Program.Wait(0.3f);
     return item.GetComponent<Item>();
+  }
+
+  /// <summary>The angle in degrees between two rotations.</summary>
+  static float Angle(Quaternion inA, Quaternion inB)
+  {
+    float dot = MathF.Abs(inA.x * inB.x + inA.y * inB.y + inA.z * inB.z + inA.w * inB.w);
+    return MathF.Acos(MathF.Min(dot, 1.0f)) * 2.0f * Mathf.Rad2Deg;
+  }
+
+  /// <summary>Invokes the onClick of the heart panel's button of that name.</summary>
+  static void Press(string inName)
+  {
+    Find("/Hud/Canvas/Heart/" + inName).GetComponent<Button>().onClick.Invoke();
+    StandIn.Step();
   }
 
   [Fact]
@@ -251,7 +266,7 @@ public class GameTests
     RectTransform bar = (RectTransform)Find("/Hud/Canvas/Fuel");
     Host.Program.Wait(1.0f);
     Assert.InRange(Fuel(), 0.97f, 0.98f);
-    Assert.InRange(bar.sizeDelta.x, 1100.0f, 1114.0f);
+    Assert.InRange(((Vector2)typeof(RectTransform).GetField("mSize", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bar)).x, 1100.0f, 1114.0f);
 
     Ahead("Fuel");
     Assert.InRange(Fuel(), 0.99f, 1.0f);
@@ -285,7 +300,7 @@ public class GameTests
       distance += Vector3.Distance(last, mPlayer.transform.position);
       last = mPlayer.transform.position;
     }
-    Assert.InRange(points.FindAll(point => point == 200).Count, Mathf.Floor(distance / 2.5f), Mathf.Ceil(distance / 2.5f) + 1);
+    Assert.InRange(points.FindAll(point => point == 200).Count, MathF.Floor(distance / 2.5f), MathF.Ceiling(distance / 2.5f) + 1);
 
     Host.Program.Run("tap 200 300");
     int count = points.FindAll(point => point == 200).Count;
@@ -441,8 +456,8 @@ public class GameTests
     Quaternion coinRotation = coinVis.localRotation;
     Quaternion bladeRotation = blade.localRotation;
     Host.Program.Wait(0.1f);
-    Assert.Equal(18.0f, Quaternion.Angle(coinRotation, coinVis.localRotation), 1);
-    Assert.Equal(150.0f, Quaternion.Angle(bladeRotation, blade.localRotation), 1);
+    Assert.Equal(18.0f, Angle(coinRotation, coinVis.localRotation), 1);
+    Assert.Equal(150.0f, Angle(bladeRotation, blade.localRotation), 1);
   }
 
   [Fact]
@@ -458,7 +473,7 @@ public class GameTests
     {
       Quaternion rotation = vis.localRotation;
       block.Randomize();
-      float turn = Quaternion.Angle(rotation, vis.localRotation);
+      float turn = Angle(rotation, vis.localRotation);
       Assert.True(Mathf.Abs(turn - 90.0f) < 0.1f || Mathf.Abs(turn - 180.0f) < 0.1f);
       string order = string.Empty;
       foreach (Transform part in block.mShuffleTransforms)
@@ -482,7 +497,7 @@ public class GameTests
     Vector3 position = mPlayer.transform.position;
     Game.sInstance.FireHeartRequest();
     Assert.Contains("\"Continue?\"", Host.Program.Status());
-    Assert.True(Host.Program.Press("YesButton"));
+    Press("YesButton");
     Assert.Contains("\"Ad\"", Host.Program.Status());
     Host.Program.Wait(1.8f);
     Assert.Equal(position, mPlayer.transform.position);
@@ -492,7 +507,7 @@ public class GameTests
 
     StartRun(14);
     Game.sInstance.FireHeartRequest();
-    Assert.True(Host.Program.Press("NoButton"));
+    Press("NoButton");
     Assert.Equal(0.0f, Speed());
     Assert.False(UnityEngine.Object.FindObjectOfType<Vehicle>().GetComponent<Rigidbody>().isKinematic);
     Assert.True(GameResult.sIsPlayed);

@@ -270,7 +270,7 @@ public class HubTests
     Assert.Contains("IsVehicleUnlockedBoat\t1", File.ReadAllText(Path.Combine(mFolder, "PlayerPrefs.txt")));
     Assert.True(HubChild("NewVehicle").activeSelf);
     ClickAndWait("Music");
-    Assert.False(PlayerPrefs.HasKey("IsMusic"));
+    Assert.DoesNotContain(StandIn.playerPrefs, pair => pair.Key == "IsMusic");
     Host.Program.Wait(3.0f);
     Assert.False(HubChild("NewVehicle").activeSelf);
 
@@ -278,6 +278,22 @@ public class HubTests
     Assert.Equal(50, Stat("Coins"));
     Assert.False(Vehicles.GetIsVehilceUnlocked(2));
     Assert.False(HubChild("NewVehicle").activeSelf);
+  }
+
+  [Fact]
+  public void ASecondUnlockInAVisitShowsTheNewVehiclePanelAtFullScale()
+  {
+    StartSplash();
+    NoStats.Instance().GetIntStat("Coins").SetStat(800);
+    StandIn.LoadScene("Hub");
+    Host.Program.Wait(0.1f);
+    Transform panel = HubChild("NewVehicle/Canvas/Panel").transform;
+    Vector3 scale = panel.localScale;
+    ClickAndWait("UnlockButton");
+    Host.Program.Wait(3.5f);
+    ClickAndWait("UnlockButton");
+    Assert.True(Vehicles.GetIsVehilceUnlocked(2));
+    Assert.Equal(scale, panel.localScale);
   }
 
   [Fact]
@@ -347,7 +363,7 @@ public class HubTests
     });
     Assert.Equal("345", Digits(true));
     Assert.Contains("HighScore\t345", File.ReadAllText(Path.Combine(mFolder, "PlayerPrefs.txt")));
-    Assert.Contains("score 345 reported to YOUR_LEADERBOARD_ID", log);
+    Assert.Contains("score 345 reported to YOUR_ANDROID_LEADERBOARD_ID", log);
 
     ReturnFromRun(20, 0);
     Host.Program.Wait(0.1f);
@@ -355,6 +371,17 @@ public class HubTests
     Host.Program.Wait(1.5f);
     Assert.Equal("345", Digits(true));
     Assert.Equal(345, Stat("HighScore"));
+  }
+
+  [Fact]
+  public void AfterARunTheLeaderboardButtonShowsTheReportedBest()
+  {
+    StartSplash();
+    NoStats.Instance().GetBoolStat("IsUnlockTutorialSeen").SetStat(true);
+    ReturnFromRun(4200, 0);
+    Host.Program.Wait(1.0f);
+    string log = Log(() => ClickAndWait("Leaderboard"));
+    Assert.Contains("leaderboard YOUR_ANDROID_LEADERBOARD_ID (AllTime), best 4200", log);
   }
 
   [Fact]

@@ -21,6 +21,7 @@ public class NoAdsChartboost : MonoBehaviour
   /// </summary>
   public static bool ShowInterstitial()
   {
+    Debug.Log("NoAdsChartboost: no interstitial to show");
     return false;
   }
 

@@ -209,11 +209,6 @@ namespace UnityEngine
             sInts[inKey] = inValue;
         }
 
-        public static bool HasKey(string inKey)
-        {
-            return sInts.ContainsKey(inKey);
-        }
-
         public static void Save()
         {
             List<string> lines = new List<string>();

@@ -224,12 +224,6 @@ namespace UnityEngine
 
         [SerializeField] Vector2 mSize;
 
-        public Vector2 sizeDelta
-        {
-            get { return mSize; }
-            set { mSize = value; }
-        }
-
         public void SetSizeWithCurrentAnchors(Axis inAxis, float inSize)
         {
             if (inAxis == Axis.Horizontal)
