@@ -6,24 +6,24 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class NoButtonEvents : MonoBehaviour, IPointerDownHandler, IPointerClickHandler
 {
-  public delegate void OnAction<T>(T inT);
+	public delegate void OnAction<T>(T inT);
 
-  public event OnAction<PointerEventData> HandlePointerDown;
-  public event OnAction<PointerEventData> HandlePointerClick;
+	public event OnAction<PointerEventData> HandlePointerDown;
+	public event OnAction<PointerEventData> HandlePointerClick;
 
-  public void OnPointerDown(PointerEventData inEventData)
-  {
-    if (HandlePointerDown != null)
-    {
-      HandlePointerDown(inEventData);
-    }
-  }
+	public void OnPointerDown(PointerEventData inEventData)
+	{
+		if (HandlePointerDown != null)
+		{
+			HandlePointerDown(inEventData);
+		}
+	}
 
-  public void OnPointerClick(PointerEventData inEventData)
-  {
-    if (HandlePointerClick != null)
-    {
-      HandlePointerClick(inEventData);
-    }
-  }
+	public void OnPointerClick(PointerEventData inEventData)
+	{
+		if (HandlePointerClick != null)
+		{
+			HandlePointerClick(inEventData);
+		}
+	}
 }

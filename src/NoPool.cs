@@ -8,66 +8,66 @@ using UnityEngine;
 /// </summary>
 public class NoPool : MonoBehaviour
 {
-  public string mResourcePath = string.Empty;
+	public string mResourcePath = string.Empty;
 
-  List<string> mNames = new List<string>();
-  Dictionary<string, GameObject> mPrefabs = new Dictionary<string, GameObject>();
-  Dictionary<string, List<NoPoolInstance>> mInstances = new Dictionary<string, List<NoPoolInstance>>();
+	List<string> mNames = new List<string>();
+	Dictionary<string, GameObject> mPrefabs = new Dictionary<string, GameObject>();
+	Dictionary<string, List<NoPoolInstance>> mInstances = new Dictionary<string, List<NoPoolInstance>>();
 
-  void Awake()
-  {
-    if (mResourcePath != string.Empty)
-    {
-      Init(mResourcePath);
-    }
-  }
+	void Awake()
+	{
+		if (mResourcePath != string.Empty)
+		{
+			Init(mResourcePath);
+		}
+	}
 
-  public void Init(string inResourcePath)
-  {
-    Object[] assets = Resources.LoadAll(inResourcePath);
-    for (int i = 0; i < assets.Length; ++i)
-    {
-      GameObject prefab = assets[i] as GameObject;
-      if (prefab != null && !mPrefabs.ContainsKey(prefab.name))
-      {
-        mNames.Add(prefab.name);
-        mPrefabs[prefab.name] = prefab;
-        mInstances[prefab.name] = new List<NoPoolInstance>();
-      }
-    }
-  }
+	public void Init(string inResourcePath)
+	{
+		Object[] assets = Resources.LoadAll(inResourcePath);
+		for (int i = 0; i < assets.Length; ++i)
+		{
+			GameObject prefab = assets[i] as GameObject;
+			if (prefab != null && !mPrefabs.ContainsKey(prefab.name))
+			{
+				mNames.Add(prefab.name);
+				mPrefabs[prefab.name] = prefab;
+				mInstances[prefab.name] = new List<NoPoolInstance>();
+			}
+		}
+	}
 
-  public List<string> GetPrefabNames()
-  {
-    return new List<string>(mNames);
-  }
+	public List<string> GetPrefabNames()
+	{
+		return new List<string>(mNames);
+	}
 
-  /// <summary>
-  /// A free instance of the named prefab, inactive and at the scene root; when none is free, a
-  /// new one if inIsGrow, else null.
-  /// </summary>
-  public GameObject GetGameObject(string inName, bool inIsGrow)
-  {
-    List<NoPoolInstance> instances = mInstances[inName];
-    for (int i = 0; i < instances.Count; ++i)
-    {
-      if (!instances[i].mIsInUse)
-      {
-        instances[i].mIsInUse = true;
-        return instances[i].gameObject;
-      }
-    }
+	/// <summary>
+	/// A free instance of the named prefab, inactive and at the scene root; when none is free, a
+	/// new one if inIsGrow, else null.
+	/// </summary>
+	public GameObject GetGameObject(string inName, bool inIsGrow)
+	{
+		List<NoPoolInstance> instances = mInstances[inName];
+		for (int i = 0; i < instances.Count; ++i)
+		{
+			if (!instances[i].mIsInUse)
+			{
+				instances[i].mIsInUse = true;
+				return instances[i].gameObject;
+			}
+		}
 
-    if (!inIsGrow)
-    {
-      return null;
-    }
+		if (!inIsGrow)
+		{
+			return null;
+		}
 
-    GameObject go = Instantiate(mPrefabs[inName]) as GameObject;
-    go.SetActive(false);
-    NoPoolInstance instance = go.AddComponent<NoPoolInstance>();
-    instance.mIsInUse = true;
-    instances.Add(instance);
-    return go;
-  }
+		GameObject go = Instantiate(mPrefabs[inName]) as GameObject;
+		go.SetActive(false);
+		NoPoolInstance instance = go.AddComponent<NoPoolInstance>();
+		instance.mIsInUse = true;
+		instances.Add(instance);
+		return go;
+	}
 }

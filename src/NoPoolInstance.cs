@@ -5,14 +5,14 @@ using UnityEngine;
 /// </summary>
 public class NoPoolInstance : MonoBehaviour
 {
-  internal bool mIsInUse;
+	internal bool mIsInUse;
 
-  /// <summary>
-  /// Deactivates the object and frees it for the pool to hand out again.
-  /// </summary>
-  public void ReturnToPool()
-  {
-    gameObject.SetActive(false);
-    mIsInUse = false;
-  }
+	/// <summary>
+	/// Deactivates the object and frees it for the pool to hand out again.
+	/// </summary>
+	public void ReturnToPool()
+	{
+		gameObject.SetActive(false);
+		mIsInUse = false;
+	}
 }

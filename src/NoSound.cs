@@ -6,45 +6,45 @@ using UnityEngine;
 /// </summary>
 public class NoSound : MonoBehaviour
 {
-  public static NoSound sInstance;
+	public static NoSound sInstance;
 
-  void Awake()
-  {
-    if (sInstance == null)
-    {
-      sInstance = this;
-      DontDestroyOnLoad(gameObject);
-    }
-    else if (sInstance != this)
-    {
-      Destroy(gameObject);
-    }
-  }
+	void Awake()
+	{
+		if (sInstance == null)
+		{
+			sInstance = this;
+			DontDestroyOnLoad(gameObject);
+		}
+		else if (sInstance != this)
+		{
+			Destroy(gameObject);
+		}
+	}
 
-  AudioSource GetSource(string inName)
-  {
-    return transform.FindChild(inName).GetComponent<AudioSource>();
-  }
+	AudioSource GetSource(string inName)
+	{
+		return transform.FindChild(inName).GetComponent<AudioSource>();
+	}
 
-  public void Play(string inName)
-  {
-    GetSource(inName).Play();
-  }
+	public void Play(string inName)
+	{
+		GetSource(inName).Play();
+	}
 
-  public void Play(string inName, float inPitch)
-  {
-    AudioSource source = GetSource(inName);
-    source.pitch = inPitch;
-    source.Play();
-  }
+	public void Play(string inName, float inPitch)
+	{
+		AudioSource source = GetSource(inName);
+		source.pitch = inPitch;
+		source.Play();
+	}
 
-  public void Stop(string inName)
-  {
-    GetSource(inName).Stop();
-  }
+	public void Stop(string inName)
+	{
+		GetSource(inName).Stop();
+	}
 
-  public void Pitch(string inName, float inPitch)
-  {
-    GetSource(inName).pitch = inPitch;
-  }
+	public void Pitch(string inName, float inPitch)
+	{
+		GetSource(inName).pitch = inPitch;
+	}
 }

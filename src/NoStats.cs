@@ -6,44 +6,44 @@ using UnityEngine;
 /// </summary>
 public class NoStats
 {
-  static NoStats sInstance;
+	static NoStats sInstance;
 
-  Dictionary<string, NoStatInt> mIntStats = new Dictionary<string, NoStatInt>();
-  Dictionary<string, NoStatBool> mBoolStats = new Dictionary<string, NoStatBool>();
+	Dictionary<string, NoStatInt> mIntStats = new Dictionary<string, NoStatInt>();
+	Dictionary<string, NoStatBool> mBoolStats = new Dictionary<string, NoStatBool>();
 
-  public static NoStats Instance()
-  {
-    if (sInstance == null)
-    {
-      sInstance = new NoStats();
-    }
-    return sInstance;
-  }
+	public static NoStats Instance()
+	{
+		if (sInstance == null)
+		{
+			sInstance = new NoStats();
+		}
+		return sInstance;
+	}
 
-  public NoStatInt GetIntStat(string inName)
-  {
-    NoStatInt stat;
-    if (!mIntStats.TryGetValue(inName, out stat))
-    {
-      stat = new NoStatInt(inName);
-      mIntStats[inName] = stat;
-    }
-    return stat;
-  }
+	public NoStatInt GetIntStat(string inName)
+	{
+		NoStatInt stat;
+		if (!mIntStats.TryGetValue(inName, out stat))
+		{
+			stat = new NoStatInt(inName);
+			mIntStats[inName] = stat;
+		}
+		return stat;
+	}
 
-  /// <summary>
-  /// Unset bools read false, except music and ads, which a new install has on.
-  /// </summary>
-  public NoStatBool GetBoolStat(string inName)
-  {
-    NoStatBool stat;
-    if (!mBoolStats.TryGetValue(inName, out stat))
-    {
-      stat = new NoStatBool(inName, inName == "IsMusic" || inName == "IsAds");
-      mBoolStats[inName] = stat;
-    }
-    return stat;
-  }
+	/// <summary>
+	/// Unset bools read false, except music and ads, which a new install has on.
+	/// </summary>
+	public NoStatBool GetBoolStat(string inName)
+	{
+		NoStatBool stat;
+		if (!mBoolStats.TryGetValue(inName, out stat))
+		{
+			stat = new NoStatBool(inName, inName == "IsMusic" || inName == "IsAds");
+			mBoolStats[inName] = stat;
+		}
+		return stat;
+	}
 }
 
 /// <summary>
@@ -51,26 +51,26 @@ public class NoStats
 /// </summary>
 public class NoStatInt
 {
-  string mName;
+	string mName;
 
-  public NoStatInt(string inName)
-  {
-    mName = inName;
-  }
+	public NoStatInt(string inName)
+	{
+		mName = inName;
+	}
 
-  public int value
-  {
-    get { return PlayerPrefs.GetInt(mName, 0); }
-  }
+	public int value
+	{
+		get { return PlayerPrefs.GetInt(mName, 0); }
+	}
 
-  public void SetStat(int inValue, bool inIsSave = false)
-  {
-    PlayerPrefs.SetInt(mName, inValue);
-    if (inIsSave)
-    {
-      PlayerPrefs.Save();
-    }
-  }
+	public void SetStat(int inValue, bool inIsSave = false)
+	{
+		PlayerPrefs.SetInt(mName, inValue);
+		if (inIsSave)
+		{
+			PlayerPrefs.Save();
+		}
+	}
 }
 
 /// <summary>
@@ -78,26 +78,26 @@ public class NoStatInt
 /// </summary>
 public class NoStatBool
 {
-  string mName;
-  bool mDefault;
+	string mName;
+	bool mDefault;
 
-  public NoStatBool(string inName, bool inDefault)
-  {
-    mName = inName;
-    mDefault = inDefault;
-  }
+	public NoStatBool(string inName, bool inDefault)
+	{
+		mName = inName;
+		mDefault = inDefault;
+	}
 
-  public bool value
-  {
-    get { return PlayerPrefs.GetInt(mName, mDefault ? 1 : 0) == 1; }
-  }
+	public bool value
+	{
+		get { return PlayerPrefs.GetInt(mName, mDefault ? 1 : 0) == 1; }
+	}
 
-  public void SetStat(bool inValue, bool inIsSave = false)
-  {
-    PlayerPrefs.SetInt(mName, inValue ? 1 : 0);
-    if (inIsSave)
-    {
-      PlayerPrefs.Save();
-    }
-  }
+	public void SetStat(bool inValue, bool inIsSave = false)
+	{
+		PlayerPrefs.SetInt(mName, inValue ? 1 : 0);
+		if (inIsSave)
+		{
+			PlayerPrefs.Save();
+		}
+	}
 }

@@ -7,45 +7,45 @@ using UnityEngine;
 /// </summary>
 public class PlayerVehicle : MonoBehaviour
 {
-  Player mPlayer;
-  Vehicle mVehicle;
-  Section.Dir mDriftDir;
+	Player mPlayer;
+	Vehicle mVehicle;
+	Section.Dir mDriftDir;
 
-  void Awake()
-  {
-    mPlayer = GetComponent<Player>();
-    mPlayer.HandleVehicleChanged += OnVehicleChanged;
-    mPlayer.HandleDriftDir += OnDriftDir;
-    mPlayer.HandleTransformUpdated += OnTransformUpdated;
-    mPlayer.HandleDeath += OnDeath;
-  }
+	void Awake()
+	{
+		mPlayer = GetComponent<Player>();
+		mPlayer.HandleVehicleChanged += OnVehicleChanged;
+		mPlayer.HandleDriftDir += OnDriftDir;
+		mPlayer.HandleTransformUpdated += OnTransformUpdated;
+		mPlayer.HandleDeath += OnDeath;
+	}
 
-  void OnDeath(Vector3 inVelocity)
-  {
-    if (mVehicle != null)
-    {
-      mVehicle.FireDeath(inVelocity);
-    }
-  }
+	void OnDeath(Vector3 inVelocity)
+	{
+		if (mVehicle != null)
+		{
+			mVehicle.FireDeath(inVelocity);
+		}
+	}
 
-  void OnDriftDir(Section.Dir inDir)
-  {
-    mDriftDir = inDir;
-  }
+	void OnDriftDir(Section.Dir inDir)
+	{
+		mDriftDir = inDir;
+	}
 
-  void OnTransformUpdated(Vector3 inPos, Quaternion inRot)
-  {
-    if (mVehicle == null)
-    {
-      return;
-    }
+	void OnTransformUpdated(Vector3 inPos, Quaternion inRot)
+	{
+		if (mVehicle == null)
+		{
+			return;
+		}
 
-    mVehicle.FireUpdateTransform(inPos, inRot, mDriftDir);
-    mPlayer.FireVehicleTransformUpdated(mVehicle.transform.position, mVehicle.transform.rotation);
-  }
+		mVehicle.FireUpdateTransform(inPos, inRot, mDriftDir);
+		mPlayer.FireVehicleTransformUpdated(mVehicle.transform.position, mVehicle.transform.rotation);
+	}
 
-  void OnVehicleChanged(Vehicle inVehicle)
-  {
-    mVehicle = inVehicle;
-  }
+	void OnVehicleChanged(Vehicle inVehicle)
+	{
+		mVehicle = inVehicle;
+	}
 }
