@@ -103,8 +103,7 @@ public class GameTests
   /// <summary>The angle in degrees between two rotations.</summary>
   static float Angle(Quaternion inA, Quaternion inB)
   {
-    float dot = MathF.Abs(inA.x * inB.x + inA.y * inB.y + inA.z * inB.z + inA.w * inB.w);
-    return MathF.Acos(MathF.Min(dot, 1.0f)) * 2.0f * Mathf.Rad2Deg;
+    return MathF.Acos(MathF.Min(MathF.Abs(Quaternion.Dot(inA, inB)), 1.0f)) * 2.0f * Mathf.Rad2Deg;
   }
 
   /// <summary>Invokes the onClick of the heart panel's button of that name.</summary>
