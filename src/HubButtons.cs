@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Routes screen taps through a raycast on the Hub layer, plays a scale bounce, then acts on the
@@ -13,6 +14,7 @@ public class HubButtons : MonoBehaviour
     public GameObject mMusicOn;
     public GameObject mMusicOff;
     bool mIsClickable;
+    List<Transform> mAnimatedButtons = new List<Transform>();
     Camera mCamera;
     Hub mHub;
     int mHubLayer;
@@ -43,6 +45,7 @@ public class HubButtons : MonoBehaviour
     IEnumerator AnimateButton( Transform inTrans )
     {
         NoSound.sInstance.Play( "Button" );
+        mAnimatedButtons.Add( inTrans );
 
         Vector3 scale = inTrans.localScale;
         Vector3 startScale = inTrans.localScale;
@@ -62,6 +65,7 @@ public class HubButtons : MonoBehaviour
 
         // Restores the exact start scale since the last frame may overshoot the curve's end.
         inTrans.localScale = startScale;
+        mAnimatedButtons.Remove( inTrans );
 
         // Actions run only after the bounce ends; object names are tied to these strings, and the
         // Coins buttons are offset by one from the hub events.
@@ -141,12 +145,13 @@ public class HubButtons : MonoBehaviour
         Vector3 pos = mCamera.ScreenToWorldPoint( inT.position );
         RaycastHit hit;
 
-        // Only colliders on the Hub layer within 100 units count; a tap elsewhere does nothing.
+        // Only colliders on the Hub layer within 100 units count; a tap elsewhere, or on a button
+        // still bouncing, does nothing, so the bounce keeps its start scale and acts once.
         if ( Physics.Raycast( pos,
                               mCamera.transform.forward,
                               out hit,
                               100.0f,
-                              mHubLayer ) )
+                              mHubLayer ) && !mAnimatedButtons.Contains( hit.transform ) )
         {
             StartCoroutine( AnimateButton( hit.transform ) );
         }

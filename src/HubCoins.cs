@@ -140,11 +140,12 @@ public class HubCoins : MonoBehaviour
 		NoStatInt coinStat = NoStats.Instance().GetIntStat( "Coins" );
 		Vector3 pos = transform.FindChild( "Coins/Amount" ).position;
 
-		// Hides the previous digits before new ones are requested, so a shorter number leaves no
-		// stale digits behind.
+		// Hides and destroys the previous digits before new ones are requested, so a shorter number
+		// leaves no stale digits behind.
 		for (int i = 0; i < mCoinNumbers.Length; ++i)
 		{
 			mCoinNumbers[i].SetActive( false );
+			Destroy( mCoinNumbers[i] );
 		}
 
 		Hub hub = GetComponent<Hub>();

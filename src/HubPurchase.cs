@@ -153,11 +153,11 @@ public class HubPurchase : MonoBehaviour
         NoStatInt coinStat = NoStats.Instance().GetIntStat( "Coins" );
         Vector3 coinPos = transform.FindChild( "Coins/Amount" ).position;
 
-        // Old digits are hidden before new ones replace the array reference; they are deactivated,
-        // not destroyed.
+        // Old digits are hidden and destroyed before new ones replace the array reference.
         for ( int i = 0; i < mCoinNumbers.Length; ++i )
         {
             mCoinNumbers[i].SetActive( false );
+            Destroy( mCoinNumbers[i] );
         }
 
         Hub hub = GetComponent<Hub>();

@@ -8,6 +8,7 @@ public class HudHeart : MonoBehaviour
   private Button  mNoButton       = null;
   private GameObject mGameObject  = null;
   private Text    mText;
+  private string  mQuestion;
     
   void Awake()
   {
@@ -15,6 +16,7 @@ public class HudHeart : MonoBehaviour
     mYesButton   = mGameObject.transform.FindChild( "YesButton" ).GetComponent<Button>();
     mNoButton    = mGameObject.transform.FindChild( "NoButton" ).GetComponent<Button>();
     mText        = mGameObject.transform.FindChild( "Text" ).GetComponent<Text>();
+    mQuestion    = mText.text;
 
     Game g = FindObjectOfType<Game>();
     g.HandleHeartRequest += OnHeartRequest;
@@ -23,10 +25,14 @@ public class HudHeart : MonoBehaviour
   }
   
   /// <summary>
-  /// The panel is only reopened here; the button handlers close it.
+  /// The panel is only reopened here, with the question and buttons an earlier ad replaced; the
+  /// button handlers close it.
   /// </summary>
   void OnHeartRequest()
   {
+    mText.text = mQuestion;
+    mYesButton.gameObject.SetActive( true );
+    mNoButton.gameObject.SetActive( true );
     mGameObject.SetActive( true );
   }
 

@@ -55,7 +55,7 @@ public class NoClientStateList : NetworkBehaviour {
 		return state;
 	}
 	protected virtual State[] GetCustomInactiveStates () {
-		return null;
+		return new State[0];
 	}
 	protected State GetState () {
 		State state = null;

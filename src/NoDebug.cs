@@ -10,9 +10,9 @@ public class NoDebug {
 		string st = string.Empty;
 		for (int i = 0; i < inObjects.Length; i++) {
 			if (i == inObjects.Length-1) {
-				st += inObjects [i].ToString ();
+				st += inObjects [i];
 			} else {
-				st += inObjects [i].ToString () + "  |  ";
+				st += inObjects [i] + "  |  ";
 			}
 		}
 
@@ -169,7 +169,7 @@ public class NoDebug {
 		Gizmos.color = inColor;
 		Gizmos.DrawLine (inPos, inPos + (-inDir * inLength));
 
-		Vector3 newPos = (-inDir * inHeadSize);
+		Vector3 newPos = -inDir;
 
 		newPos = NoUtil.RotateVector (45, newPos, inUp);
 

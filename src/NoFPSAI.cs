@@ -11,7 +11,7 @@ public class NoFPSAI : MonoBehaviour {
 	NoFPSActor mActor;
 
 	NoFPSAIState mActiveState;
-	List<NoFPSAIState> mStates;
+	List<NoFPSAIState> mStates = new List<NoFPSAIState> ();
 
 	#endregion
 

@@ -166,6 +166,11 @@ public class NoFPSActorNav : MonoBehaviour
 	private void OnNavAgentGoal(Vector3 inT, float inSpeed, float inAccel)
 	{
 		mGoalPos = inT - NoFPSOrigin.offset;
+		// Drops the path to the previous goal, so the next update heads for this one.
+		if (mNavAgent.isOnNavMesh)
+		{
+			mNavAgent.ResetPath();
+		}
 		mNavAgent.speed = inSpeed;
 		mNavAgent.acceleration = inAccel;
 		mTravelTime = 0f;

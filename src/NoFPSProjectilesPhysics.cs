@@ -113,6 +113,8 @@ public class NoFPSProjectilesPhysics : MonoBehaviour
 				}
 
 				int lHits = Physics.RaycastNonAlloc(lProjectile.mPos0, lDir, mHits, lDis, mCollisionMask, QueryTriggerInteraction.Ignore);
+				// The hits come unordered; nearest first, so they are taken in the order reached.
+				System.Array.Sort(mHits, 0, lHits, Comparer<RaycastHit>.Create((a, b) => a.distance.CompareTo(b.distance)));
 
 				if(lHits > 0)
 				{
@@ -176,6 +178,8 @@ public class NoFPSProjectilesPhysics : MonoBehaviour
 							lDir = mHelperTrans.forward;
 
 							lProjectile.mVelocity = lDir * lProjectile.mSpeed;
+							// The next segment starts at the hit point, not behind the surface.
+							lProjectile.mPos1 = mHits[j].point;
 						}
 
 						// Ground stops the projectile unless the new direction already leaves the
@@ -188,6 +192,11 @@ public class NoFPSProjectilesPhysics : MonoBehaviour
 						if(lProjectile.mSpeed <= lProjectile.mMinSpeed){
 
 							lIsProjectileActive = false;
+						}
+
+						// A stop or a ricochet leaves the segment, so hits beyond this one are not reached.
+						if(!lIsProjectileActive || lDot > 0f){
+							break;
 						}
 					}
 

@@ -9,7 +9,7 @@ public class NoFPSProjectilesRenderer : MonoBehaviour
 
 	void Awake()
 	{
-		mLayer = LayerMask.GetMask( new [] { "Default" } );
+		mLayer = LayerMask.NameToLayer( "Default" );
 
 		mProjectiles = GetComponent<NoFPSProjectiles>();
 	}

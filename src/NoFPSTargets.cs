@@ -47,6 +47,8 @@ public class NoFPSTargets : MonoBehaviour
 
 		inTargets.Clear();
 		mPossibleTargetIds.Clear();
+		// Destroyed targets leave the list here, so searches sample live ones only.
+		mTargets.RemoveAll(lTarget => lTarget == null);
 
 		if(mTargets.Count == 0){
 			return;

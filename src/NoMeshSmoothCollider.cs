@@ -734,9 +734,6 @@ public class NoMeshSmoothCollider : MonoBehaviour
 
 	void OnDrawGizmos()
 	{
-		// This runs before the change check, so it uses the serialized data from the last Init.
-		Gizmos.DrawWireSphere(GetCatmullSurfacePos(new Vector2(0, 0)), 0.1f);
-
 			bool isChanged = false;
 			MeshCollider col = GetComponent<MeshCollider>();
 			// In edit mode only, the mesh is rebuilt whenever the collider's vertices differ from
@@ -771,6 +768,8 @@ public class NoMeshSmoothCollider : MonoBehaviour
                     }
 				}
 			}
+		// This runs after the change check, so a component not yet initialised is first set up.
+		Gizmos.DrawWireSphere(GetCatmullSurfacePos(new Vector2(0, 0)), 0.1f);
 		if (!mIsDebug)
 		{
 			return;

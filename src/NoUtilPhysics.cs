@@ -29,15 +29,16 @@ public static class NoUtilPhysics
 	{
 		Collider[] cols = inRoot.GetComponentsInChildren<Collider>();
 		float vol = 0f;
-		// Only the root's local scale is applied, not each child's.
+		// Only the root's local scale is applied, not each child's; mesh colliders use their world bounds.
 		for(int i=0; i < cols.Length;i++){ vol += GetVolume(cols[i],inRoot.localScale); }			
 		return vol * inDensity; 		
 	}
 	static float GetVolume( Collider c, Vector3 scale)
 	{
 		if(c is BoxCollider) return BoxVolume(Vector3.Scale((c as BoxCollider).size,scale));			
-		else if(c is MeshCollider) return BoxVolume(Vector3.Scale(c.bounds.extents*2f,scale));			
-		float ums = scale.x * scale.y * scale.z;
+		else if(c is MeshCollider) return BoxVolume(c.bounds.extents*2f);			
+		// Radii take the largest scale, as a sphere stays round however its transform is scaled.
+		float ums = Mathf.Max(scale.x, scale.y, scale.z);
 		if(c is SphereCollider) return SphereVolume((c as SphereCollider).radius * ums);			
 		// direction 0, 1 or 2 picks the x, y or z scale for the capsule's length axis.
 		if(c is CapsuleCollider){ CapsuleCollider cc = (c as CapsuleCollider); return CapsuleVolume(cc.height * scale[cc.direction],cc.radius * ums); }			

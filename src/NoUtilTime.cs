@@ -30,6 +30,9 @@ public class NoUtilTime{
 
 	public static NoUtilTime GetTime(float inSeconds){
 		NoUtilTime retVal = new NoUtilTime(0,0,0,0,0,0);
+		// Half a thousandth rounds to the nearest one, so a float just under a value, such as 1.3,
+		// is not cut to 1.299.
+		inSeconds += 0.0005f;
 		retVal.mHours = (int)(inSeconds / 3600);
 		inSeconds -= (retVal.mHours * 3600);
 		retVal.mMinutes = (int)(inSeconds / 60);

@@ -503,6 +503,10 @@ public class GameTests
     Host.Program.Wait(0.3f);
     Assert.DoesNotContain("\"Ad\"", Host.Program.Status());
     Assert.NotEqual(position, mPlayer.transform.position);
+    Game.sInstance.FireHeartRequest();
+    Assert.Contains("\"Continue?\"", Host.Program.Status());
+    Assert.True(Find("/Hud/Canvas/Heart/YesButton").gameObject.activeInHierarchy);
+    Assert.True(Find("/Hud/Canvas/Heart/NoButton").gameObject.activeInHierarchy);
 
     StartRun(14);
     Game.sInstance.FireHeartRequest();

@@ -133,9 +133,13 @@ public class HubTests
     HubButtons buttons = GameObject.FindObjectOfType<HubButtons>();
     AudioMixer mixer = Resources.Load("Sound/Sfx") as AudioMixer;
     float volume;
+    Vector3 scale = HubChild("Music").transform.localScale;
     Assert.NotNull(PlayingTrack());
 
+    // A second tap during the bounce is ignored: one flip, and the button back to its size.
+    Assert.True(Host.Program.Click("Music"));
     ClickAndWait("Music");
+    Assert.Equal(scale, HubChild("Music").transform.localScale);
     Assert.Null(PlayingTrack());
     Assert.True(buttons.mMusicOff.activeSelf);
     Assert.False(buttons.mMusicOn.activeSelf);

@@ -48,6 +48,20 @@ public class LibraryTests
         }
     }
 
+    /// <summary>Keeps the hook's default inactive states and makes each state itself.</summary>
+    public class OwnStates : NoClientStateList
+    {
+        protected override State GetCurrentCustomState()
+        {
+            return new State();
+        }
+
+        public State Record()
+        {
+            return GetState();
+        }
+    }
+
     static void StartWorld()
     {
         StandIn.Reset();
@@ -166,6 +180,23 @@ public class LibraryTests
         Assert.NotEmpty(found);
         Assert.All(found, target => Assert.Same(enemy, target));
         Assert.Empty(Search(0, 40));
+    }
+
+    [Fact]
+    public void DestroyedTargetsLeaveTheSearch()
+    {
+        StartWorld();
+        NoFPSTarget live = AddTarget(1, new Vector3(0, 0, 10));
+        for (int i = 0; i < 9; ++i)
+        {
+            UnityEngine.Object.Destroy(AddTarget(1, new Vector3(0, 0, 10)).gameObject);
+        }
+        StandIn.Step();
+
+        for (int i = 0; i < 5; ++i)
+        {
+            Assert.Same(live, Assert.Single(Search(1, 1)));
+        }
     }
 
     [Fact]
@@ -296,6 +327,19 @@ public class LibraryTests
         Assert.Equal(2f, Volume(body, shape => shape.AddComponent<MeshCollider>().sharedMesh = mesh), 4);
         Assert.Equal(0.52360f + 0.78540f, Volume(body, shape => shape.AddComponent<CharacterController>()), 4);
         Assert.Equal(2 * (6f + 4.18879f + 10.47198f + 4.18879f + 2f + 1.30900f), NoUtilPhysics.GetVolumeMass(body.transform, 2), 3);
+
+        // Doubled in scale: radii and lengths double; a mesh's world bounds are already doubled.
+        Func<Action<GameObject>, float> doubled = inAddShape =>
+        {
+            GameObject shape = new GameObject("Doubled");
+            shape.transform.localScale = new Vector3(2, 2, 2);
+            inAddShape(shape);
+            return NoUtilPhysics.GetVolumeMass(shape.transform);
+        };
+        Assert.Equal(33.51032f, doubled(shape => shape.AddComponent<SphereCollider>().radius = 1), 3);
+        Assert.Equal(33.51032f + 50.26548f, doubled(shape => AddCapsule(shape, 4)), 3);
+        Assert.Equal(4.18879f + 6.28319f, doubled(shape => shape.AddComponent<CharacterController>()), 3);
+        Assert.Equal(16f, doubled(shape => shape.AddComponent<MeshCollider>().sharedMesh = mesh), 3);
     }
 
     [Fact]
@@ -348,12 +392,16 @@ public class LibraryTests
             float seconds = NoUtilTime.GetFloat(new NoUtilTime(1, 2, 3, 4, 5, 6));
             NoUtilTime.Log(NoUtilTime.GetTime(seconds));
             Assert.Equal(3723.456f, seconds, 3);
+            // 1.3 is held as a float just under it.
+            NoUtilTime.Log(NoUtilTime.GetTime(1.3f));
+            NoDebug.Log("a", null, 1);
         }
         finally
         {
             Console.SetOut(console);
         }
-        Assert.Equal("H:1  |  M:2  |  S:3  |  T:4  |  H:5  |  T:6", log.ToString().Trim());
+        Assert.Equal(new string[] { "H:1  |  M:2  |  S:3  |  T:4  |  H:5  |  T:6", "H:0  |  M:0  |  S:1  |  T:3  |  H:0  |  T:0", "a  |    |  1" },
+            log.ToString().Trim().Split(Environment.NewLine));
     }
 
     [Fact]
@@ -398,5 +446,25 @@ public class LibraryTests
         }
 
         Assert.Equal(new string[] { "0:0 1:1 2:2 3:3 4:4", "5:5 6:6 7:7 8:8 9:9" }, states.mHandedOn);
+    }
+
+    [Fact]
+    public void StateListWithoutInactiveStatesOfItsOwnWakesCleanly()
+    {
+        StartWorld();
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            OwnStates states = new GameObject("States").AddComponent<OwnStates>();
+            Assert.Equal(0, states.Record().mId);
+            Assert.Equal(1, states.Record().mId);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Equal(string.Empty, log.ToString());
     }
 }
