@@ -46,7 +46,7 @@ public class HubTests
   /// <summary>
   /// What the stand-ins logged while the action ran.
   /// </summary>
-  static string Log(Action inAction)
+  internal static string Log(Action inAction)
   {
     TextWriter console = Console.Out;
     StringWriter writer = new StringWriter();

@@ -134,6 +134,16 @@ public class LibraryTests
         return NoUtilPhysics.GetVolumeMass(shape.transform);
     }
 
+    /// <summary>The shape added to an object of double scale.</summary>
+    static Action<GameObject> Doubled(Action<GameObject> inAddShape)
+    {
+        return shape =>
+        {
+            shape.transform.localScale = new Vector3(2, 2, 2);
+            inAddShape(shape);
+        };
+    }
+
     static void AddCapsule(GameObject inShape, float inHeight)
     {
         CapsuleCollider capsule = inShape.AddComponent<CapsuleCollider>();
@@ -329,17 +339,10 @@ public class LibraryTests
         Assert.Equal(2 * (6f + 4.18879f + 10.47198f + 4.18879f + 2f + 1.30900f), NoUtilPhysics.GetVolumeMass(body.transform, 2), 3);
 
         // Doubled in scale: radii and lengths double; a mesh's world bounds are already doubled.
-        Func<Action<GameObject>, float> doubled = inAddShape =>
-        {
-            GameObject shape = new GameObject("Doubled");
-            shape.transform.localScale = new Vector3(2, 2, 2);
-            inAddShape(shape);
-            return NoUtilPhysics.GetVolumeMass(shape.transform);
-        };
-        Assert.Equal(33.51032f, doubled(shape => shape.AddComponent<SphereCollider>().radius = 1), 3);
-        Assert.Equal(33.51032f + 50.26548f, doubled(shape => AddCapsule(shape, 4)), 3);
-        Assert.Equal(4.18879f + 6.28319f, doubled(shape => shape.AddComponent<CharacterController>()), 3);
-        Assert.Equal(16f, doubled(shape => shape.AddComponent<MeshCollider>().sharedMesh = mesh), 3);
+        Assert.Equal(33.51032f, Volume(body, Doubled(shape => shape.AddComponent<SphereCollider>().radius = 1)), 3);
+        Assert.Equal(33.51032f + 50.26548f, Volume(body, Doubled(shape => AddCapsule(shape, 4))), 3);
+        Assert.Equal(4.18879f + 6.28319f, Volume(body, Doubled(shape => shape.AddComponent<CharacterController>())), 3);
+        Assert.Equal(16f, Volume(body, Doubled(shape => shape.AddComponent<MeshCollider>().sharedMesh = mesh)), 3);
     }
 
     [Fact]
@@ -384,24 +387,17 @@ public class LibraryTests
     [Fact]
     public void TimeGoesRoundTripAndLogsItsParts()
     {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
+        float seconds = NoUtilTime.GetFloat(new NoUtilTime(1, 2, 3, 4, 5, 6));
+        string log = HubTests.Log(() =>
         {
-            float seconds = NoUtilTime.GetFloat(new NoUtilTime(1, 2, 3, 4, 5, 6));
             NoUtilTime.Log(NoUtilTime.GetTime(seconds));
-            Assert.Equal(3723.456f, seconds, 3);
             // 1.3 is held as a float just under it.
             NoUtilTime.Log(NoUtilTime.GetTime(1.3f));
             NoDebug.Log("a", null, 1);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        });
+        Assert.Equal(3723.456f, seconds, 3);
         Assert.Equal(new string[] { "H:1  |  M:2  |  S:3  |  T:4  |  H:5  |  T:6", "H:0  |  M:0  |  S:1  |  T:3  |  H:0  |  T:0", "a  |    |  1" },
-            log.ToString().Trim().Split(Environment.NewLine));
+            log.Trim().Split(Environment.NewLine));
     }
 
     [Fact]
@@ -452,19 +448,10 @@ public class LibraryTests
     public void StateListWithoutInactiveStatesOfItsOwnWakesCleanly()
     {
         StartWorld();
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            OwnStates states = new GameObject("States").AddComponent<OwnStates>();
-            Assert.Equal(0, states.Record().mId);
-            Assert.Equal(1, states.Record().mId);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Equal(string.Empty, log.ToString());
+        OwnStates states = null;
+
+        Assert.Equal(string.Empty, HubTests.Log(() => states = new GameObject("States").AddComponent<OwnStates>()));
+        Assert.Equal(0, states.Record().mId);
+        Assert.Equal(1, states.Record().mId);
     }
 }
