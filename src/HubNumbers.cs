@@ -53,7 +53,7 @@ public class HubNumbers : MonoBehaviour
         for ( int i = 0; i < gameObjects.Length; ++i )
         {
             gameObjects[i] = Instantiate( gameObject.transform.FindChild(
-                inNumbersText[i].ToString() ).gameObject ) as GameObject;
+                inNumbersText[i].ToString() ).gameObject );
         }
 
         Vector3 position = inPos;

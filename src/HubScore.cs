@@ -37,7 +37,7 @@ public class HubScore : MonoBehaviour
 
 			for (int i = 0; i < mDeathPSs.Length; ++i)
 			{
-				go = Instantiate(goSource) as GameObject;
+				go = Instantiate(goSource);
 				mDeathPSs[i] = go.GetComponent<ParticleSystem>();
 			}
 

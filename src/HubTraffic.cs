@@ -47,7 +47,7 @@ public class HubTraffic : MonoBehaviour
 		for (int i = 0; i < Vehicles.kNames.Length; ++i)
 		{
 			goSource = Resources.Load("Item/Vehicle/" + Vehicles.kNames[i]) as GameObject;
-			go = Instantiate(goSource) as GameObject;
+			go = Instantiate(goSource);
 			v = go.GetComponent<Vehicle>();
 			mInactiveVehicles.Add(new TrafficVehicle(go, v.mType));
 		}

@@ -18,7 +18,7 @@ public class NoClientSpawn : NetworkBehaviour {
 			return;
 		}
 
-		GameObject go = Instantiate (prefab) as GameObject;
+		GameObject go = Instantiate (prefab);
 
 		NetworkServer.Spawn (go);
 

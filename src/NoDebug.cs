@@ -24,7 +24,7 @@ public class NoDebug {
 	#region STATIC GIZMOS
 
 	public static void DrawCircle(Vector3 inPos, Vector3 inUp, Vector3 inRight, float inSize, Color inColor, int inCount=16) {
-		float incr = 360f / (float)inCount;
+		float incr = 360f / inCount;
 
 		Vector3 last = inPos + (inUp*inSize);
 		Vector3 current;

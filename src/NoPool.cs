@@ -63,7 +63,7 @@ public class NoPool : MonoBehaviour
 			return null;
 		}
 
-		GameObject go = Instantiate(mPrefabs[inName]) as GameObject;
+		GameObject go = Instantiate(mPrefabs[inName]);
 		go.SetActive(false);
 		NoPoolInstance instance = go.AddComponent<NoPoolInstance>();
 		instance.mIsInUse = true;

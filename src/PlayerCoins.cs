@@ -24,7 +24,7 @@ public class PlayerCoins : MonoBehaviour {
 		GameObject deathCoinGO, deathCoinPrefab = (GameObject)Resources.Load("Player/DeathCoin");
 		mDeathCoinGOs = new GameObject[kMaxDeathCoins];
 		for (int i = 0; i < kMaxDeathCoins; i++) {
-			deathCoinGO = Instantiate(deathCoinPrefab) as GameObject;
+			deathCoinGO = Instantiate(deathCoinPrefab);
 			mDeathCoinGOs[i] = deathCoinGO;
 			deathCoinGO.SetActive(false);
 		}

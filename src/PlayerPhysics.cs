@@ -133,10 +133,10 @@ public class PlayerPhysics : MonoBehaviour {
 		Vector3 p;
 		NoLine line = inLines[0];
 
-		p = (Vector3)NoLine.GetClosestPoint(inLines[0], transform.position, out dis);
+		p = NoLine.GetClosestPoint(inLines[0], transform.position, out dis);
 		tdis = Vector3.Distance(transform.position, p);
 		for (int i = 1; i < inLines.Length; i++) {
-			p = (Vector3)NoLine.GetClosestPoint(inLines[i], transform.position, out lineDis);
+			p = NoLine.GetClosestPoint(inLines[i], transform.position, out lineDis);
 			tlineDis = Vector3.Distance(transform.position, p);
 			if (tlineDis < tdis) {
 				tdis = tlineDis;
@@ -260,7 +260,7 @@ public class PlayerPhysics : MonoBehaviour {
 				}
 
 				line = lines[i - 1];
-				p = (Vector3)NoLine.GetClosestPoint(line, transform.position, out dis);
+				p = NoLine.GetClosestPoint(line, transform.position, out dis);
 				mLinePoint.line = line;
 				// Reset before translating so the new distance is measured from the line's start.
 				mLinePoint.Reset();
@@ -286,7 +286,7 @@ public class PlayerPhysics : MonoBehaviour {
 				}
 
 				line = lines[i + 1];
-				p = (Vector3)NoLine.GetClosestPoint(line, transform.position, out dis);
+				p = NoLine.GetClosestPoint(line, transform.position, out dis);
 				mLinePoint.line = line;
 				mLinePoint.Reset();
 				mLinePoint.TranslateAlongLine(dis);

@@ -17,8 +17,8 @@ public class PlayerTrail : MonoBehaviour {
 
 	private void Awake () {
 		// Instantiated copies let tint changes here leave the shared assets untouched.
-		mBoostMat = Instantiate(mBoostMat) as Material;
-		mDriftMat = Instantiate(mDriftMat) as Material;
+		mBoostMat = Instantiate(mBoostMat);
+		mDriftMat = Instantiate(mDriftMat);
 
 		mTrail = transform.FindChild("Trail").GetComponent<TrailRenderer>();
 		mTrail.enabled = false;
