@@ -16,16 +16,15 @@ public class HubCoins : MonoBehaviour
 		mCoinPS = transform.FindChild( "Coins/CoinParticles" ).GetComponent<ParticleSystem>();
 		mCoinPSPos = mCoinPS.transform.position;
 
-		Hub hub = GetComponent<Hub>();
-		hub.HandleHitButtonCoinsFree += OnCoinButtonFree;
-		hub.HandleHitButtonCoins0 += OnCoinButton0;
-		hub.HandleHitButtonCoins1 += OnCoinButton1;
-		hub.HandleHitButtonCoins2 += OnCoinButton2;
-		hub.HandleHitButtonCoins3 += OnCoinButton3;
-		hub.HandleCoinCountRequest += OnCoinCountRequest;
-		hub.HandleSpendCoins += OnSpendCoins;
+		mHub.HandleHitButtonCoinsFree += OnCoinButtonFree;
+		mHub.HandleHitButtonCoins0 += OnCoinButton0;
+		mHub.HandleHitButtonCoins1 += OnCoinButton1;
+		mHub.HandleHitButtonCoins2 += OnCoinButton2;
+		mHub.HandleHitButtonCoins3 += OnCoinButton3;
+		mHub.HandleCoinCountRequest += OnCoinCountRequest;
+		mHub.HandleSpendCoins += OnSpendCoins;
 
-		hub.HandleUpdateCoins += OnUpdateCoins;
+		mHub.HandleUpdateCoins += OnUpdateCoins;
 
 		if (NoAdsChartboost.sInstance != null)
 		{
@@ -38,8 +37,7 @@ public class HubCoins : MonoBehaviour
 		float width = 0.0f;
 		NoStatInt coinStat = NoStats.Instance().GetIntStat( "Coins" );
 		Vector3 coinPos = transform.FindChild( "Coins/Amount" ).position;
-		Hub hub = GetComponent<Hub>();
-		hub.RequestNumbers( HubNumbers.Type.kCoin, coinStat.value.ToString(), coinPos, ref width, ref mCoinNumbers );
+		mHub.RequestNumbers( HubNumbers.Type.kCoin, coinStat.value.ToString(), coinPos, ref width, ref mCoinNumbers );
 
 		yield return new WaitForSeconds( 3.5f );
 
@@ -148,8 +146,7 @@ public class HubCoins : MonoBehaviour
 			Destroy( mCoinNumbers[i] );
 		}
 
-		Hub hub = GetComponent<Hub>();
-		hub.RequestNumbers( HubNumbers.Type.kCoin, coinStat.value.ToString(), pos, ref width, ref mCoinNumbers );
+		mHub.RequestNumbers( HubNumbers.Type.kCoin, coinStat.value.ToString(), pos, ref width, ref mCoinNumbers );
 
 		for (int i = 0; i < mCoinNumbers.Length; ++i)
 		{

@@ -23,16 +23,15 @@ public class HubPurchase : MonoBehaviour
         // compounding.
         mCoinPSPos = mCoinPS.transform.position;
 
-        Hub hub = GetComponent<Hub>();
-        hub.HandleHitButtonCoinsFree += OnCoinButtonFree;
-        hub.HandleHitButtonCoins0 += OnCoinButton0;
-        hub.HandleHitButtonCoins1 += OnCoinButton1;
-        hub.HandleHitButtonCoins2 += OnCoinButton2;
-        hub.HandleHitButtonCoins3 += OnCoinButton3;
-        hub.HandleCoinCountRequest += OnCoinCountRequest;
-        hub.HandleHitButtonNoAds += OnNoAdsButton;
-        hub.HandleSpendCoins += OnSpendCoins;
-        hub.HandleUpdateCoins += OnUpdateCoins;
+        mHub.HandleHitButtonCoinsFree += OnCoinButtonFree;
+        mHub.HandleHitButtonCoins0 += OnCoinButton0;
+        mHub.HandleHitButtonCoins1 += OnCoinButton1;
+        mHub.HandleHitButtonCoins2 += OnCoinButton2;
+        mHub.HandleHitButtonCoins3 += OnCoinButton3;
+        mHub.HandleCoinCountRequest += OnCoinCountRequest;
+        mHub.HandleHitButtonNoAds += OnNoAdsButton;
+        mHub.HandleSpendCoins += OnSpendCoins;
+        mHub.HandleUpdateCoins += OnUpdateCoins;
 
         if ( NoAdsChartboost.sInstance != null )
         {
@@ -46,9 +45,8 @@ public class HubPurchase : MonoBehaviour
         float width = 0.0f;
         NoStatInt coinStat = NoStats.Instance().GetIntStat( "Coins" );
         Vector3 coinPos = transform.FindChild( "Coins/Amount" ).position;
-        Hub hub = GetComponent<Hub>();
-        hub.RequestNumbers( HubNumbers.Type.kCoin, coinStat.value.ToString(), coinPos,
-                            ref width, ref mCoinNumbers );
+        mHub.RequestNumbers( HubNumbers.Type.kCoin, coinStat.value.ToString(), coinPos,
+                             ref width, ref mCoinNumbers );
 
         // The earned coins are banked after a wait so the initial count shows first and then
         // updates visibly.
@@ -160,9 +158,8 @@ public class HubPurchase : MonoBehaviour
             Destroy( mCoinNumbers[i] );
         }
 
-        Hub hub = GetComponent<Hub>();
-        hub.RequestNumbers( HubNumbers.Type.kCoin, coinStat.value.ToString(), coinPos,
-                            ref width, ref mCoinNumbers );
+        mHub.RequestNumbers( HubNumbers.Type.kCoin, coinStat.value.ToString(), coinPos,
+                             ref width, ref mCoinNumbers );
 
         for ( int i = 0; i < mCoinNumbers.Length; ++i )
         {

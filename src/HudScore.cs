@@ -10,8 +10,6 @@ public class HudScore : MonoBehaviour
     mScoreText       = transform.FindChild( "Canvas/ScoreText" ).GetComponent<Text>();
     mScoreText.text  = "0";
 
-    Game g                     = FindObjectOfType<Game>();
-    // The handler is added through the static instance, not the object that was just looked up.
     Game.sInstance.HandleScoreChanged += OnScoreChanged;
   }
 

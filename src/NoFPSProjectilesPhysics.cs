@@ -76,10 +76,9 @@ public class NoFPSProjectilesPhysics : MonoBehaviour
 		NoUtil.Parent(transform, lObj.transform, true);
 		mHelperTrans = lObj.transform;
 
-		NoFPSProjectiles lNoFPSProjectiles = GetComponent<NoFPSProjectiles>();
-		lNoFPSProjectiles.HandleFireProjectile += OnFireProjectile;
-		lNoFPSProjectiles.HandleCollisionMask += OnCollisionMask;
-		lNoFPSProjectiles.HandleActiveProjectilesRequest += OnActiveProjectilesRequest;
+		mNoFPSProjectiles.HandleFireProjectile += OnFireProjectile;
+		mNoFPSProjectiles.HandleCollisionMask += OnCollisionMask;
+		mNoFPSProjectiles.HandleActiveProjectilesRequest += OnActiveProjectilesRequest;
 
 		NoFPSOrigin.HandleOriginShift += OnOriginShift;
 	}

@@ -252,7 +252,6 @@ public class PlayerPhysics : MonoBehaviour {
 		NoLine line;
 		NoLine[] lines = null;
 		mCurrentSection.RequestLaneLines(ref lines);
-		Vector3 p;
 		for (int i = 0; i < lines.Length; i++) {
 			if (lines[i] == mLinePoint.line) {
 				if (i == 0) {
@@ -260,7 +259,7 @@ public class PlayerPhysics : MonoBehaviour {
 				}
 
 				line = lines[i - 1];
-				p = NoLine.GetClosestPoint(line, transform.position, out dis);
+				NoLine.GetClosestPoint(line, transform.position, out dis);
 				mLinePoint.line = line;
 				// Reset before translating so the new distance is measured from the line's start.
 				mLinePoint.Reset();
@@ -278,7 +277,6 @@ public class PlayerPhysics : MonoBehaviour {
 		NoLine line;
 		NoLine[] lines = null;
 		mCurrentSection.RequestLaneLines(ref lines);
-		Vector3 p;
 		for (int i = 0; i < lines.Length; i++) {
 			if (lines[i] == mLinePoint.line) {
 				if (i == lines.Length - 1) {
@@ -286,7 +284,7 @@ public class PlayerPhysics : MonoBehaviour {
 				}
 
 				line = lines[i + 1];
-				p = NoLine.GetClosestPoint(line, transform.position, out dis);
+				NoLine.GetClosestPoint(line, transform.position, out dis);
 				mLinePoint.line = line;
 				mLinePoint.Reset();
 				mLinePoint.TranslateAlongLine(dis);
