@@ -6,11 +6,6 @@ public class RaceCow : MonoBehaviour
   float mSpeed;
   float mStopDis;
 
-  public RaceCow()
-  {
-
-  }
-
   void Start()
   {
     RaceCowStart.sInstance.HandleStart += OnStart;

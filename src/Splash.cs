@@ -5,11 +5,6 @@ public class Splash : MonoBehaviour
 {
   public Transform[] mLetterTransforms;
 
-  public Splash()
-  {
-
-  }
-
   /// <summary>
   /// All letters start at once, each delayed by its own frame count, then the Hub scene loads after
   /// 1.5 seconds.

@@ -8,11 +8,6 @@ public class StockRacer : MonoBehaviour
   Section mSection;
   Track mTrack;
 
-  public StockRacer()
-  {
-
-  }
-
   void Awake()
   {
     mGroundMask = LayerMask.GetMask("Ground");
