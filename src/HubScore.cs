@@ -237,9 +237,9 @@ public class HubScore : MonoBehaviour
 			bool isFire = false;
 			NoStatInt lastNewVehicleIdStat = NoStats.Instance().GetIntStat("LastNewVehicleId");
 
-			if (lastNewVehicleIdStat.value != 1)
+			if (lastNewVehicleIdStat.value != HubNewVehicle.kNewVehicleId)
 			{
-				lastNewVehicleIdStat.SetStat(1, true);
+				lastNewVehicleIdStat.SetStat(HubNewVehicle.kNewVehicleId, true);
 				isFire = true;
 				GetComponent<Hub>().FireShowNewVehicle();
 			}

@@ -74,7 +74,7 @@ public class NoFPSActorNav : MonoBehaviour
 		mActor.HandleIsStuckRequest += OnIsStuck;
 		mActor.HandleNavAgentReset += OnNavAgentReset;
 		// Path refresh and travel timing run every 0.1 s through NoUpdate rather than each frame.
-		NoUpdate.Instance().AddUpdate(0.1f, ManualUpdate);
+		NoUpdate.Instance().AddUpdate(kManualUpdateTime, ManualUpdate);
 	}
 
 	private void Start()
@@ -215,6 +215,6 @@ public class NoFPSActorNav : MonoBehaviour
 			mNavAgent.SetDestination(vector);
 		}
 		// Counts in the same 0.1 s steps as the update interval.
-		mTravelTime += 0.1f;
+		mTravelTime += kManualUpdateTime;
 	}
 }

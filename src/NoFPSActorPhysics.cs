@@ -115,9 +115,9 @@ public class NoFPSActorPhysics : MonoBehaviour
 			Vector3 vector = mInputVelocity;
 			// 0.75 of 90 degrees is a 67.5 degree slope. Slide acceleration scales from 0 at that
 			// angle to full gravity at vertical: at 0.875 it is half of 9.8.
-			if (mSlopeAngleNormalized > 0.75f)
+			if (mSlopeAngleNormalized > kMaxSlope)
 			{
-				mSlopeSlideSpeed += (0f - mGravity) * Time.fixedDeltaTime * ((mSlopeAngleNormalized - 0.75f) / 0.25f);
+				mSlopeSlideSpeed += (0f - mGravity) * Time.fixedDeltaTime * ((mSlopeAngleNormalized - kMaxSlope) / 0.25f);
 				// When the slope changes, the slide speed is scaled by the new steepness once.
 				if (mLastSlopeAngleNormalized != mSlopeAngleNormalized)
 				{
@@ -137,7 +137,7 @@ public class NoFPSActorPhysics : MonoBehaviour
 				Vector3 vector2 = base.transform.position;
 				// Moves 7.5 * fixedDeltaTime of the remaining gap up each step, minus 0.001, so
 				// the actor eases onto the ground point rather than snapping.
-				vector2.y += (mGroundPos.y - base.transform.position.y) * 7.5f * Time.fixedDeltaTime - 0.001f;
+				vector2.y += (mGroundPos.y - base.transform.position.y) * kGroundPushOutMultiplier * Time.fixedDeltaTime - 0.001f;
 				mRigidbody.MovePosition(vector2);
 			}
 		}
@@ -152,7 +152,7 @@ public class NoFPSActorPhysics : MonoBehaviour
 		mActor.RequestAimInfo(ref mAimInfo);
 		// The ray starts 1 above the root and is 1 long, so only ground between the root and 1
 		// above it counts.
-		if (Physics.Raycast(base.transform.position + base.transform.up * 1f, -base.transform.up, out mHit, 1f, mGroundLayer, QueryTriggerInteraction.Ignore))
+		if (Physics.Raycast(base.transform.position + base.transform.up * kGroundRayHeight, -base.transform.up, out mHit, kGroundRayLength, mGroundLayer, QueryTriggerInteraction.Ignore))
 		{
 			mIsGrounded = true;
 			mGroundNormal = mHit.normal;

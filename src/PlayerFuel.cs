@@ -6,9 +6,9 @@ using UnityEngine;
 public class PlayerFuel : MonoBehaviour {
 
 	/// <summary>
-	/// 1 / 0.0222 gives about 45 seconds from full to empty.
+	/// A full tank lasts 45 seconds.
 	/// </summary>
-	private const float kBurnRate = 0.0222222222222167f;
+	private const float kBurnRate = 1.0f / 45.0f;
 
 	private float mAmount;
 	private int mHitCount;
