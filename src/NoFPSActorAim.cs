@@ -1,6 +1,4 @@
-using System;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// Builds a Yaw/Pitch transform rig under the actor and answers the actor's aim, pitch, yaw and
@@ -64,35 +62,35 @@ public class NoFPSActorAim : MonoBehaviour
 	private void Awake()
 	{
 		mAutoAimMaxSpeedMultiplier = 1f;
-		GameObject gameObject = new GameObject("Yaw");
-		mYawTrans = gameObject.transform;
-		NoUtil.Parent(base.transform, mYawTrans, true);
-		gameObject.transform.parent = base.transform;
-		gameObject = new GameObject("Pitch");
-		mPitchTrans = gameObject.transform;
+		GameObject go = new GameObject("Yaw");
+		mYawTrans = go.transform;
+		NoUtil.Parent(transform, mYawTrans, true);
+		go.transform.parent = transform;
+		go = new GameObject("Pitch");
+		mPitchTrans = go.transform;
 		NoUtil.Parent(mYawTrans, mPitchTrans, true);
 		// Raises the pitch pivot by mOffset along yaw up, which makes the aim origin sit above the
 		// actor root.
 		mPitchTrans.Translate(mYawTrans.up * mOffset);
-		gameObject = new GameObject("AutoAimYaw");
-		mAutoAimYawTrans = gameObject.transform;
+		go = new GameObject("AutoAimYaw");
+		mAutoAimYawTrans = go.transform;
 		mAutoAimYawTrans.position = mYawTrans.position;
 		mAutoAimYawTrans.rotation = mYawTrans.rotation;
 		// Sibling of Yaw rather than child, so LookAt on it never moves the real yaw.
 		mAutoAimYawTrans.parent = mYawTrans.parent;
-		gameObject = new GameObject("AutoAimPitch");
-		mAutoAimPitchTrans = gameObject.transform;
+		go = new GameObject("AutoAimPitch");
+		mAutoAimPitchTrans = go.transform;
 		mAutoAimPitchTrans.position = mPitchTrans.position;
 		mAutoAimPitchTrans.rotation = mPitchTrans.rotation;
 		mAutoAimPitchTrans.parent = mAutoAimYawTrans;
 		mActor = GetComponent<NoFPSActor>();
 		mActor.HandleAimAt += OnAimAt;
 		mActor.HandleAimInfoRequest += OnInfoRequest;
-		mActor.HandlePitch += new NoFPSActor.OnAction<float>(OnPitch);
-		mActor.HandleYaw += new NoFPSActor.OnAction<float>(OnYaw);
+		mActor.HandlePitch += OnPitch;
+		mActor.HandleYaw += OnYaw;
 		mActor.HandleYawLocalPosRequest += OnYawLocalPosRequest;
 		mActor.HandleLocalVelocityRequest += OnLocalVelRequest;
-		mActor.HandlePitchLimits += new NoFPSActor.OnAction<float, float>(OnPitchLimits);
+		mActor.HandlePitchLimits += OnPitchLimits;
 		mActor.HandleAimTransformRequest += OnAimTransformRequest;
 		enabled = false;
 	}
@@ -112,7 +110,7 @@ public class NoFPSActorAim : MonoBehaviour
 
 	private void OnDrawGizmos()
 	{
-		if (!(mPitchTrans == null))
+		if (mPitchTrans != null)
 		{
 			Gizmos.color = Color.magenta;
 			Gizmos.DrawWireSphere(mPitchTrans.position, 0.25f);
@@ -129,16 +127,16 @@ public class NoFPSActorAim : MonoBehaviour
 		inT.mAutoAimPitchDiff = mAutoAimPitchDiff;
 		inT.mAutoAimYawDiff = mAutoAimYawDiff;
 		// Span of the pitch range; with the defaults -90 and 90 it is 180.
-		float num = Mathf.Abs(mPitchUpLimit) + mPitchDownLimit;
+		float pitchRange = Mathf.Abs(mPitchUpLimit) + mPitchDownLimit;
 		// Negative angles are up. With limits -90..90, angle -45 gives (45+90)/180 = 0.75 and
 		// angle 45 gives (90-45)/180 = 0.25, so 1 is fully up and 0 fully down.
 		if (mPitchAngle < 0f)
 		{
-			inT.mNormalizedPitchInLimits = (Mathf.Abs(mPitchAngle) + mPitchDownLimit) / num;
+			inT.mNormalizedPitchInLimits = (Mathf.Abs(mPitchAngle) + mPitchDownLimit) / pitchRange;
 		}
 		else
 		{
-			inT.mNormalizedPitchInLimits = (mPitchDownLimit - mPitchAngle) / num;
+			inT.mNormalizedPitchInLimits = (mPitchDownLimit - mPitchAngle) / pitchRange;
 		}
 		// Ignores the limits and maps -90..90 to 1..0 with 0.5 level; angles past 90 extrapolate
 		// no further because Lerp clamps.
@@ -163,8 +161,8 @@ public class NoFPSActorAim : MonoBehaviour
 	/// </summary>
 	private void OnPitch(float inDeltaAngle)
 	{
-		float num = mMaxPitchRate * Time.deltaTime;
-		inDeltaAngle = Mathf.Clamp(inDeltaAngle, 0f - num, num);
+		float maxStep = mMaxPitchRate * Time.deltaTime;
+		inDeltaAngle = Mathf.Clamp(inDeltaAngle, -maxStep, maxStep);
 		mPitchAngle += inDeltaAngle;
 		mPitchAngle = Mathf.Clamp(mPitchAngle, mPitchUpLimit, mPitchDownLimit);
 		mPitchTrans.rotation = mYawTrans.rotation;
@@ -173,8 +171,8 @@ public class NoFPSActorAim : MonoBehaviour
 
 	private void OnPitch(float inDeltaAngle, float inMaxSpeedMultiplier)
 	{
-		float num = mMaxPitchRate * Time.deltaTime * inMaxSpeedMultiplier;
-		inDeltaAngle = Mathf.Clamp(inDeltaAngle, 0f - num, num);
+		float maxStep = mMaxPitchRate * Time.deltaTime * inMaxSpeedMultiplier;
+		inDeltaAngle = Mathf.Clamp(inDeltaAngle, -maxStep, maxStep);
 		mPitchAngle += inDeltaAngle;
 		mPitchAngle = Mathf.Clamp(mPitchAngle, mPitchUpLimit, mPitchDownLimit);
 		mPitchTrans.rotation = mYawTrans.rotation;
@@ -205,15 +203,15 @@ public class NoFPSActorAim : MonoBehaviour
 	/// </summary>
 	private void OnYaw(float inDeltaAngle)
 	{
-		float num = mMaxYawRate * Time.deltaTime;
-		inDeltaAngle = Mathf.Clamp(inDeltaAngle, 0f - num, num);
+		float maxStep = mMaxYawRate * Time.deltaTime;
+		inDeltaAngle = Mathf.Clamp(inDeltaAngle, -maxStep, maxStep);
 		mYawTrans.Rotate(0f, inDeltaAngle, 0f);
 	}
 
 	private void OnYaw(float inAngle, float inMaxSpeedMultiplier)
 	{
-		float num = mMaxYawRate * Time.deltaTime * inMaxSpeedMultiplier;
-		inAngle = Mathf.Clamp(inAngle, 0f - num, num);
+		float maxStep = mMaxYawRate * Time.deltaTime * inMaxSpeedMultiplier;
+		inAngle = Mathf.Clamp(inAngle, -maxStep, maxStep);
 		mYawTrans.Rotate(0f, inAngle, 0f);
 	}
 
@@ -236,23 +234,23 @@ public class NoFPSActorAim : MonoBehaviour
 		mAutoAimYawTrans.LookAt(position, mYawTrans.up);
 		// Vector3.Angle is unsigned, 0..180; the side is recovered below from the dot with yaw
 		// right.
-		float num = Vector3.Angle(mYawTrans.rotation * Vector3.forward, mAutoAimYawTrans.rotation * Vector3.forward);
-		mAutoAimYawDiff = num;
+		float yawDiff = Vector3.Angle(mYawTrans.rotation * Vector3.forward, mAutoAimYawTrans.rotation * Vector3.forward);
+		mAutoAimYawDiff = yawDiff;
 		if (Vector3.Dot(mAutoAimYawTrans.forward, mYawTrans.right) < 0f)
 		{
-			num *= -1f;
+			yawDiff *= -1f;
 		}
-		OnYaw(num, mAutoAimMaxSpeedMultiplier);
+		OnYaw(yawDiff, mAutoAimMaxSpeedMultiplier);
 		mAutoAimPitchTrans.LookAt(mAutoAimPos, mYawTrans.up);
 		// Restores the helper so the next call starts from the current yaw.
 		mAutoAimYawTrans.rotation = mYawTrans.rotation;
-		float num2 = Vector3.Angle(mPitchTrans.rotation * Vector3.forward, mAutoAimPitchTrans.rotation * Vector3.forward);
-		mAutoAimPitchDiff = num2;
+		float pitchDiff = Vector3.Angle(mPitchTrans.rotation * Vector3.forward, mAutoAimPitchTrans.rotation * Vector3.forward);
+		mAutoAimPitchDiff = pitchDiff;
 		// Target above the aim line gives a negative step, matching negative pitch meaning up.
 		if (Vector3.Dot(mAutoAimPitchTrans.forward, mPitchTrans.up) > 0f)
 		{
-			num2 *= -1f;
+			pitchDiff *= -1f;
 		}
-		OnPitch(num2, mAutoAimMaxSpeedMultiplier);
+		OnPitch(pitchDiff, mAutoAimMaxSpeedMultiplier);
 	}
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.AI;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// Drives a separate NavMeshAgent object and answers move and stuck queries. The agent works in nav
@@ -54,9 +53,9 @@ public class NoFPSActorNav : MonoBehaviour
 
 	private void Awake()
 	{
-		GameObject gameObject = new GameObject();
-		gameObject.name = "NavMeshAgent";
-		mNavAgent = gameObject.AddComponent<NavMeshAgent>();
+		GameObject go = new GameObject();
+		go.name = "NavMeshAgent";
+		mNavAgent = go.AddComponent<NavMeshAgent>();
 		// Zero speed keeps the agent still until a goal with a speed arrives.
 		mNavAgent.speed = 0f;
 		mNavAgent.acceleration = 0f;
@@ -79,7 +78,7 @@ public class NoFPSActorNav : MonoBehaviour
 
 	private void Start()
 	{
-		mNavAgent.name = base.gameObject.name + "NavMeshAgent";
+		mNavAgent.name = gameObject.name + "NavMeshAgent";
 	}
 
 	private void OnAvoidancePriority(AvoidancePriority inPriority)
@@ -181,8 +180,8 @@ public class NoFPSActorNav : MonoBehaviour
 
 	private void OnNavAgentReset()
 	{
-		OnNavAgentPos(base.transform.position);
-		OnNavAgentGoal(base.transform.position, 0f, 0f);
+		OnNavAgentPos(transform.position);
+		OnNavAgentGoal(transform.position, 0f, 0f);
 	}
 
 	private void OnNavInfoRequest(ref Info inT)
@@ -200,19 +199,19 @@ public class NoFPSActorNav : MonoBehaviour
 		// while it is followed.
 		if (mNavAgent.isOnNavMesh && !mNavAgent.hasPath && !mNavAgent.pathPending)
 		{
-			NavMeshHit hit = default(NavMeshHit);
-			Vector3 vector = mGoalPos;
-			float num = Vector3.Distance(mNavAgent.transform.position, mGoalPos);
+			NavMeshHit hit;
+			Vector3 destination = mGoalPos;
+			float dis = Vector3.Distance(mNavAgent.transform.position, mGoalPos);
 			// Long goals are approached in 10 unit hops toward the goal.
-			if (num > 10f)
+			if (dis > 10f)
 			{
-				Vector3 vector2 = Vector3.Normalize(mGoalPos - mNavAgent.transform.position);
-				vector = mNavAgent.transform.position + vector2 * 10f;
+				Vector3 dir = Vector3.Normalize(mGoalPos - mNavAgent.transform.position);
+				destination = mNavAgent.transform.position + dir * 10f;
 			}
 			// Snaps the target onto the navmesh within 100 units on all areas.
-			NavMesh.SamplePosition(vector, out hit, 100f, -1);
-			vector = hit.position;
-			mNavAgent.SetDestination(vector);
+			NavMesh.SamplePosition(destination, out hit, 100f, -1);
+			destination = hit.position;
+			mNavAgent.SetDestination(destination);
 		}
 		// Counts in the same 0.1 s steps as the update interval.
 		mTravelTime += kManualUpdateTime;

@@ -77,12 +77,11 @@ public class NoFPSActorPhysics : MonoBehaviour
 
 	private void Awake()
 	{
-		mInfo = default(Info);
 		mActor = GetComponent<NoFPSActor>();
-		mActor.HandleMove += new NoFPSActor.OnAction<Vector3>(OnMove);
+		mActor.HandleMove += OnMove;
 		mActor.HandlePhysicsInfoRequest += OnInfoRequest;
 		mActor.HandleMaxSpeedRequest += OnSpeedsRequest;
-		mRigidbody = base.gameObject.GetComponent<Rigidbody>();
+		mRigidbody = GetComponent<Rigidbody>();
 		mRigidbody.isKinematic = false;
 		// Rotation is frozen because facing comes from the aim rig, and gravity is applied
 		// manually only when airborne.
@@ -90,9 +89,9 @@ public class NoFPSActorPhysics : MonoBehaviour
 		mRigidbody.interpolation = RigidbodyInterpolation.Interpolate;
 		mRigidbody.collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
 		mRigidbody.useGravity = false;
-		GameObject gameObject = new GameObject("Col");
-		gameObject.transform.SetParent(base.transform, false);
-		CapsuleCollider capsuleCollider = gameObject.AddComponent<CapsuleCollider>();
+		GameObject go = new GameObject("Col");
+		go.transform.SetParent(transform, false);
+		CapsuleCollider capsuleCollider = go.AddComponent<CapsuleCollider>();
 		capsuleCollider.height = 1f;
 		capsuleCollider.radius = 0.5f;
 		// The capsule runs from 0.75 to 1.75 above the root, so the root sits below it and the ray
@@ -112,33 +111,33 @@ public class NoFPSActorPhysics : MonoBehaviour
 	{
 		if (mIsGrounded)
 		{
-			Vector3 vector = mInputVelocity;
+			Vector3 velocity = mInputVelocity;
 			// 0.75 of 90 degrees is a 67.5 degree slope. Slide acceleration scales from 0 at that
 			// angle to full gravity at vertical: at 0.875 it is half of 9.8.
 			if (mSlopeAngleNormalized > kMaxSlope)
 			{
-				mSlopeSlideSpeed += (0f - mGravity) * Time.fixedDeltaTime * ((mSlopeAngleNormalized - kMaxSlope) / 0.25f);
+				mSlopeSlideSpeed += -mGravity * Time.fixedDeltaTime * ((mSlopeAngleNormalized - kMaxSlope) / 0.25f);
 				// When the slope changes, the slide speed is scaled by the new steepness once.
 				if (mLastSlopeAngleNormalized != mSlopeAngleNormalized)
 				{
 					mSlopeSlideSpeed *= mSlopeAngleNormalized;
 					mLastSlopeAngleNormalized = mSlopeAngleNormalized;
 				}
-				vector += mGroundDownSlopeNormal * mSlopeSlideSpeed;
+				velocity += mGroundDownSlopeNormal * mSlopeSlideSpeed;
 			}
 			else
 			{
 				mSlopeSlideSpeed = 0f;
 			}
 			// VelocityChange sets the velocity to the target in one step regardless of mass.
-			mRigidbody.AddForce(vector - mRigidbody.velocity, ForceMode.VelocityChange);
-			if (base.transform.position.y < mGroundPos.y)
+			mRigidbody.AddForce(velocity - mRigidbody.velocity, ForceMode.VelocityChange);
+			if (transform.position.y < mGroundPos.y)
 			{
-				Vector3 vector2 = base.transform.position;
+				Vector3 pos = transform.position;
 				// Moves 7.5 * fixedDeltaTime of the remaining gap up each step, minus 0.001, so
 				// the actor eases onto the ground point rather than snapping.
-				vector2.y += (mGroundPos.y - base.transform.position.y) * kGroundPushOutMultiplier * Time.fixedDeltaTime - 0.001f;
-				mRigidbody.MovePosition(vector2);
+				pos.y += (mGroundPos.y - transform.position.y) * kGroundPushOutMultiplier * Time.fixedDeltaTime - 0.001f;
+				mRigidbody.MovePosition(pos);
 			}
 		}
 		else
@@ -152,7 +151,7 @@ public class NoFPSActorPhysics : MonoBehaviour
 		mActor.RequestAimInfo(ref mAimInfo);
 		// The ray starts 1 above the root and is 1 long, so only ground between the root and 1
 		// above it counts.
-		if (Physics.Raycast(base.transform.position + base.transform.up * kGroundRayHeight, -base.transform.up, out mHit, kGroundRayLength, mGroundLayer, QueryTriggerInteraction.Ignore))
+		if (Physics.Raycast(transform.position + transform.up * kGroundRayHeight, -transform.up, out mHit, kGroundRayLength, mGroundLayer, QueryTriggerInteraction.Ignore))
 		{
 			mIsGrounded = true;
 			mGroundNormal = mHit.normal;
@@ -178,19 +177,19 @@ public class NoFPSActorPhysics : MonoBehaviour
 			// fixedDeltaTime, about 0.2 at a 0.02 step.
 			mInputVelocity = Vector3.Lerp(mRigidbody.velocity, mInputVelocity, mVelGoalTransitionSpeed * Time.fixedDeltaTime);
 			mGroundDownSlopeNormal = NoUtil.GetGroundDownSlopeNormal(mGroundNormal);
-			// Value is 1 when moving straight uphill and 0 at 90 degrees off it; uphill input is
-			// cut by value * slope, so a vertical climb is stopped.
-			float value = Mathf.Clamp(1f - Vector3.Angle(-mGroundDownSlopeNormal, mInputVelocity.normalized) / 90f, -1f, 1f);
-			if (value > 0f)
+			// uphill is 1 when moving straight uphill and 0 at 90 degrees off it; uphill input is
+			// cut by uphill * slope, so a vertical climb is stopped.
+			float uphill = Mathf.Clamp(1f - Vector3.Angle(-mGroundDownSlopeNormal, mInputVelocity.normalized) / 90f, -1f, 1f);
+			if (uphill > 0f)
 			{
-				mInputVelocity *= 1f - value * mSlopeAngleNormalized;
+				mInputVelocity *= 1f - uphill * mSlopeAngleNormalized;
 			}
 		}
 		mInfo.mIsGrounded = mIsGrounded;
 		mInfo.mGroundNormal = mGroundNormal;
 		mInfo.mSpeed = mRigidbody.velocity.magnitude;
 		mInfo.mNormalizedSpeed = Mathf.Clamp(mInfo.mSpeed / mMaxSpeed, 0f, 1f);
-		mInfo.mPos = base.transform.position;
+		mInfo.mPos = transform.position;
 		mInfo.mVelocity = mRigidbody.velocity;
 		// Converted into yaw-local space by the aim component, then each axis is divided by
 		// mMaxSpeed and clamped to -1..1.
@@ -211,7 +210,7 @@ public class NoFPSActorPhysics : MonoBehaviour
 	/// </summary>
 	private void OnOriginShift(Vector3 inT)
 	{
-		base.transform.position += inT;
+		transform.position += inT;
 	}
 
 	private void OnMove(Vector3 inInput)

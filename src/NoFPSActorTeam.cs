@@ -9,8 +9,8 @@ public class NoFPSActorTeam : MonoBehaviour
 
 	private void Awake()
 	{
-		base.gameObject.GetComponent<NoFPSActor>().HandleTeamId += OnTeamId;
-		base.gameObject.GetComponent<NoFPSActor>().HandleTeamIdRequest += OnTeamIdRequest;
+		GetComponent<NoFPSActor>().HandleTeamId += OnTeamId;
+		GetComponent<NoFPSActor>().HandleTeamIdRequest += OnTeamIdRequest;
 	}
 
 	private void OnTeamId(int inT)
