@@ -64,7 +64,7 @@ public static class Program
         Console.WriteLine("Bump road at UV (0.5, 0.5): " + surface.mOutPos + ", forward " + surface.mOutForward + ", up " + surface.mOutUp);
         NoMeshSmoothCollider.QuadStripInfoRequest strip = new NoMeshSmoothCollider.QuadStripInfoRequest { mInTriangle = 7, mInFrontU = 0.5f };
         smooth.GetQuadStripInfo(ref strip);
-        Console.WriteLine("Strip of triangle 7 at U 0.5: front " + strip.mOutFrountUPos + ", back " + strip.mOutBackUPos + "; centre line " + smooth.centerLineDis);
+        Console.WriteLine("Strip of triangle 7 at U 0.5: front " + strip.mOutFrontUPos + ", back " + strip.mOutBackUPos + "; centre line " + smooth.centerLineDis);
 
         Vector3 velocity = Vector3.zero;
         NoUtilPhysics.AddForce(new Vector3(10, 0, 0), ForceMode.Impulse, ref velocity, 2);

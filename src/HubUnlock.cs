@@ -21,7 +21,7 @@ public class HubUnlock : MonoBehaviour
     {
         for (int i = 0; i < Vehicles.kNames.Length; ++i)
         {
-            if (Vehicles.GetIsVehilceUnlocked(i))
+            if (Vehicles.GetIsVehicleUnlocked(i))
             {
                 continue;
             }

@@ -20,7 +20,7 @@ public class Item : MonoBehaviour
   public Transform[] mShuffleTransforms;
   public Material[] mRandomMaterials;
   public MeshRenderer mRandomMaterialRenderer;
-  private List<Vector3> mShuffelPositions = null;
+  private List<Vector3> mShufflePositions = null;
 
   /// <summary>
   /// The shuffle list exists only when there are transforms to shuffle, and Randomize uses it only
@@ -30,7 +30,7 @@ public class Item : MonoBehaviour
   {
     if ( mShuffleTransforms.Length > 0 )
     {
-      mShuffelPositions = new List<Vector3>();
+      mShufflePositions = new List<Vector3>();
     }
 
     // With no spin speed, Update is switched off so no frame cost is paid.
@@ -79,18 +79,18 @@ public class Item : MonoBehaviour
     if ( mShuffleTransforms.Length > 0 )
     {
       // Cleared first so a repeat call does not carry over positions from the last shuffle.
-      mShuffelPositions.Clear();
+      mShufflePositions.Clear();
       for ( int i = 0; i < mShuffleTransforms.Length; ++i )
       {
-        mShuffelPositions.Add( mShuffleTransforms[i].position );
+        mShufflePositions.Add( mShuffleTransforms[i].position );
       }
 
       for ( int i = 0; i < mShuffleTransforms.Length; ++i )
       {
         // The draw range shrinks as positions are removed, so the index always stays valid.
-        index = Random.Range( 0, mShuffelPositions.Count );
-        mShuffleTransforms[i].position = mShuffelPositions[index];
-        mShuffelPositions.RemoveAt( index );
+        index = Random.Range( 0, mShufflePositions.Count );
+        mShuffleTransforms[i].position = mShufflePositions[index];
+        mShufflePositions.RemoveAt( index );
       }
     }
 

@@ -301,7 +301,7 @@ public class NoMeshSmoothCollider : MonoBehaviour
 		public float mInFrontU;
 		//所在的三角形的索引
 		public int mInTriangle;
-		public Vector3 mOutFrountUPos;
+		public Vector3 mOutFrontUPos;
 		public Vector3 mOutBackUPos;
 	}
 
@@ -359,7 +359,7 @@ public class NoMeshSmoothCollider : MonoBehaviour
 			if (inInfo.mInFrontU >= xs[i - 1].x && inInfo.mInFrontU <= xs[i].x)
 			{
 				frontT = (inInfo.mInFrontU - xs[i - 1].x) / (xs[i].x - xs[i - 1].x);
-				inInfo.mOutFrountUPos = Vector3.Lerp(
+				inInfo.mOutFrontUPos = Vector3.Lerp(
 					mTransform.TransformPoint(fpos[i - 1]), 
 					mTransform.TransformPoint(fpos[i]), 
 					frontT);
@@ -448,10 +448,10 @@ public class NoMeshSmoothCollider : MonoBehaviour
 		int tt;
 		int up;
 		int length;
-		int[] trianges;
+		int[] triangles;
 		List<Quad> quads = new List<Quad>();
-		trianges = inMesh.triangles;
-		length = trianges.Length / 3;
+		triangles = inMesh.triangles;
+		length = triangles.Length / 3;
 		Quad q;
 		Vector2 v0;
 		Vector2 v1;
@@ -479,9 +479,9 @@ public class NoMeshSmoothCollider : MonoBehaviour
 				continue;
 			}
 
-			v0 = uvs[trianges[tt	]];
-			v1 = uvs[trianges[tt + 1]];
-			v2 = uvs[trianges[tt + 2]];
+			v0 = uvs[triangles[tt	]];
+			v1 = uvs[triangles[tt + 1]];
+			v2 = uvs[triangles[tt + 2]];
 
 			maxX = 0;
 			minX = 1;
@@ -498,9 +498,9 @@ public class NoMeshSmoothCollider : MonoBehaviour
 				{
 					continue;
 				}
-				v3 = uvs[trianges[up	]];
-				v4 = uvs[trianges[up + 1]];
-				v5 = uvs[trianges[up + 2]];
+				v3 = uvs[triangles[up	]];
+				v4 = uvs[triangles[up + 1]];
+				v5 = uvs[triangles[up + 2]];
 
 				if (GetIsEqual(v3.x, v0.x, kTolerance) || GetIsEqual(v3.x, v1.x, kTolerance) || GetIsEqual(v3.x, v2.x, kTolerance))
 				{
@@ -519,99 +519,99 @@ public class NoMeshSmoothCollider : MonoBehaviour
 										q.mTriangleIndex1 = j;
 										if (GetIsEqual(v0.x, minX, kTolerance) && GetIsEqual(v0.y, maxY, kTolerance))
 										{
-											q.mFrontLeftVertIndex = trianges[tt];
+											q.mFrontLeftVertIndex = triangles[tt];
 										}
 										else if (GetIsEqual(v0.x, maxX, kTolerance) && GetIsEqual(v0.y, maxY, kTolerance))
 										{
-											q.mFrontRightVertIndex = trianges[tt];
+											q.mFrontRightVertIndex = triangles[tt];
 										}
 										else if (GetIsEqual(v0.x, minX, kTolerance) && GetIsEqual(v0.y, minY, kTolerance))
 										{
-											q.mBackLeftVertIndex = trianges[tt];
+											q.mBackLeftVertIndex = triangles[tt];
 										}
 										else if (GetIsEqual(v0.x, maxX, kTolerance) && GetIsEqual(v0.y, minY, kTolerance))
 										{
-											q.mBackRightVertIndex = trianges[tt];
+											q.mBackRightVertIndex = triangles[tt];
 										}
 										if (GetIsEqual(v1.x, minX, kTolerance) && GetIsEqual(v1.y, maxY, kTolerance))
 										{
-											q.mFrontLeftVertIndex = trianges[tt + 1];
+											q.mFrontLeftVertIndex = triangles[tt + 1];
 										}
 										else if (GetIsEqual(v1.x, maxX, kTolerance) && GetIsEqual(v1.y, maxY, kTolerance))
 										{
-											q.mFrontRightVertIndex = trianges[tt + 1];
+											q.mFrontRightVertIndex = triangles[tt + 1];
 										}
 										else if (GetIsEqual(v1.x, minX, kTolerance) && GetIsEqual(v1.y, minY, kTolerance))
 										{
-											q.mBackLeftVertIndex = trianges[tt + 1];
+											q.mBackLeftVertIndex = triangles[tt + 1];
 										}
 										else if (GetIsEqual(v1.x, maxX, kTolerance) && GetIsEqual(v1.y, minY, kTolerance))
 										{
-											q.mBackRightVertIndex = trianges[tt + 1];
+											q.mBackRightVertIndex = triangles[tt + 1];
 										}
 										if (GetIsEqual(v2.x, minX, kTolerance) && GetIsEqual(v2.y, maxY, kTolerance))
 										{
-											q.mFrontLeftVertIndex = trianges[tt + 2];
+											q.mFrontLeftVertIndex = triangles[tt + 2];
 										}
 										else if (GetIsEqual(v2.x, maxX, kTolerance) && GetIsEqual(v2.y, maxY, kTolerance))
 										{
-											q.mFrontRightVertIndex = trianges[tt + 2];
+											q.mFrontRightVertIndex = triangles[tt + 2];
 										}
 										else if (GetIsEqual(v2.x, minX, kTolerance) && GetIsEqual(v2.y, minY, kTolerance))
 										{
-											q.mBackLeftVertIndex = trianges[tt + 2];
+											q.mBackLeftVertIndex = triangles[tt + 2];
 										}
 										else if (GetIsEqual(v2.x, maxX, kTolerance) && GetIsEqual(v2.y, minY, kTolerance))
 										{
-											q.mBackRightVertIndex = trianges[tt + 2];
+											q.mBackRightVertIndex = triangles[tt + 2];
 										}
 										if (GetIsEqual(v3.x, minX, kTolerance) && GetIsEqual(v3.y, maxY, kTolerance))
 										{
-											q.mFrontLeftVertIndex = trianges[up];
+											q.mFrontLeftVertIndex = triangles[up];
 										}
 										else if (GetIsEqual(v3.x, maxX, kTolerance) && GetIsEqual(v3.y, maxY, kTolerance))
 										{
-											q.mFrontRightVertIndex = trianges[up];
+											q.mFrontRightVertIndex = triangles[up];
 										}
 										else if (GetIsEqual(v3.x, minX, kTolerance) && GetIsEqual(v3.y, minY, kTolerance))
 										{
-											q.mBackLeftVertIndex = trianges[up];
+											q.mBackLeftVertIndex = triangles[up];
 										}
 										else if (GetIsEqual(v3.x, maxX, kTolerance) && GetIsEqual(v3.y, minY, kTolerance))
 										{
-											q.mBackRightVertIndex = trianges[up];
+											q.mBackRightVertIndex = triangles[up];
 										}
 										if (GetIsEqual(v4.x, minX, kTolerance) && GetIsEqual(v4.y, maxY, kTolerance))
 										{
-											q.mFrontLeftVertIndex = trianges[up + 1];
+											q.mFrontLeftVertIndex = triangles[up + 1];
 										}
 										else if (GetIsEqual(v4.x, maxX, kTolerance) && GetIsEqual(v4.y, maxY, kTolerance))
 										{
-											q.mFrontRightVertIndex = trianges[up + 1];
+											q.mFrontRightVertIndex = triangles[up + 1];
 										}
 										else if (GetIsEqual(v4.x, minX, kTolerance) && GetIsEqual(v4.y, minY, kTolerance))
 										{
-											q.mBackLeftVertIndex = trianges[up + 1];
+											q.mBackLeftVertIndex = triangles[up + 1];
 										}
 										else if (GetIsEqual(v4.x, maxX, kTolerance) && GetIsEqual(v4.y, minY, kTolerance))
 										{
-											q.mBackRightVertIndex = trianges[up + 1];
+											q.mBackRightVertIndex = triangles[up + 1];
 										}
 										if (GetIsEqual(v5.x, minX, kTolerance) && GetIsEqual(v5.y, maxY, kTolerance))
 										{
-											q.mFrontLeftVertIndex = trianges[up + 2];
+											q.mFrontLeftVertIndex = triangles[up + 2];
 										}
 										else if (GetIsEqual(v5.x, maxX, kTolerance) && GetIsEqual(v5.y, maxY, kTolerance))
 										{
-											q.mFrontRightVertIndex = trianges[up + 2];
+											q.mFrontRightVertIndex = triangles[up + 2];
 										}
 										else if (GetIsEqual(v5.x, minX, kTolerance) && GetIsEqual(v5.y, minY, kTolerance))
 										{
-											q.mBackLeftVertIndex = trianges[up + 2];
+											q.mBackLeftVertIndex = triangles[up + 2];
 										}
 										else if (GetIsEqual(v5.x, maxX, kTolerance) && GetIsEqual(v5.y, minY, kTolerance))
 										{
-											q.mBackRightVertIndex = trianges[up + 2];
+											q.mBackRightVertIndex = triangles[up + 2];
 										}
 										quads.Add(q);
 										break;

@@ -5,16 +5,16 @@ public class NoUtilTime{
 	public int mMinutes;
 	public int mSeconds;
 	public int mTenths;
-	public int mHundreths;
-	public int mThousanths;
+	public int mHundredths;
+	public int mThousandths;
 
-	public NoUtilTime(int inHours, int inMinutes, int inSeconds, int inTenths, int inHundreths, int inThousanths){
+	public NoUtilTime(int inHours, int inMinutes, int inSeconds, int inTenths, int inHundredths, int inThousandths){
 		mHours = inHours;
 		mMinutes = inMinutes;
 		mSeconds = inSeconds;
 		mTenths = inTenths;
-		mHundreths = inHundreths;
-		mThousanths = inThousanths;
+		mHundredths = inHundredths;
+		mThousandths = inThousandths;
 	}
 
 	public static float GetFloat(NoUtilTime inTime){
@@ -23,8 +23,8 @@ public class NoUtilTime{
 		retVal += (inTime.mMinutes * 60);
 		retVal += (inTime.mSeconds);
 		retVal += (inTime.mTenths * 0.1f);
-		retVal += (inTime.mHundreths * 0.01f);
-		retVal += (inTime.mThousanths * 0.001f);
+		retVal += (inTime.mHundredths * 0.01f);
+		retVal += (inTime.mThousandths * 0.001f);
 		return retVal;
 	}
 
@@ -41,10 +41,10 @@ public class NoUtilTime{
 		inSeconds -= (retVal.mSeconds);
 		retVal.mTenths = (int)(inSeconds / 0.1f);
 		inSeconds -= (retVal.mTenths * 0.1f);
-		retVal.mHundreths = (int)(inSeconds / 0.01f);
-		inSeconds -= (retVal.mHundreths * 0.01f);
-		retVal.mThousanths = (int)(inSeconds / 0.001f);
-		inSeconds -= (retVal.mHundreths * 0.001f);
+		retVal.mHundredths = (int)(inSeconds / 0.01f);
+		inSeconds -= (retVal.mHundredths * 0.01f);
+		retVal.mThousandths = (int)(inSeconds / 0.001f);
+		inSeconds -= (retVal.mHundredths * 0.001f);
 		return retVal;
 	}
 
@@ -54,7 +54,7 @@ public class NoUtilTime{
 			"M:" + inTime.mMinutes,
 			"S:" + inTime.mSeconds,
 			"T:" + inTime.mTenths,
-			"H:" + inTime.mHundreths,
-		    "T:" + inTime.mThousanths);
+			"H:" + inTime.mHundredths,
+		    "T:" + inTime.mThousandths);
 	}
 }

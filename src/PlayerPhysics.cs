@@ -48,7 +48,7 @@ public class PlayerPhysics : MonoBehaviour {
 		mPlayer.HandleDirRequest += OnDirRequest;
 		mPlayer.HandleFuelEmpty += OnFuelEmpty;
 		mPlayer.HandleHitItem += OnHitItem;
-		mPlayer.HandleIsLaneChangeAllowed += OnIsLaneChangedAllowed;
+		mPlayer.HandleIsLaneChangeAllowed += OnIsLaneChangeAllowed;
 		mPlayer.HandleSpeedRequest += OnSpeedRequest;
 
 		Game game = FindObjectOfType<Game>();
@@ -204,7 +204,7 @@ public class PlayerPhysics : MonoBehaviour {
 		inT = mIsGrounded;
 	}
 
-	private void OnIsLaneChangedAllowed (bool inT) {
+	private void OnIsLaneChangeAllowed (bool inT) {
 		mIsLaneChangeAllowed = inT;
 	}
 

@@ -22,10 +22,10 @@ public class StorePurchase : MonoBehaviour
 			return;
 		}
 
-		NoStatInt coint_stat = NoStats.Instance().GetIntStat( "Coins" );
+		NoStatInt coinStat = NoStats.Instance().GetIntStat( "Coins" );
 		// Credits the purchased product's value onto the saved "Coins" stat; the menu redraws only
 		// if a Hub exists.
-		coint_stat.SetStat( coint_stat.value + inProductInfo.mValue );
+		coinStat.SetStat( coinStat.value + inProductInfo.mValue );
 
 		Hub hub = FindObjectOfType<Hub>();
 		if (hub != null)

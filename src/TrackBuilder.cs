@@ -74,7 +74,7 @@ public class TrackBuilder : MonoBehaviour
     for (int idx = 0; idx < Vehicles.kNames.Length; ++idx)
     {
       if (idx != mCurrentVehicleIndex 
-        && Vehicles.GetIsVehilceUnlocked(idx))
+        && Vehicles.GetIsVehicleUnlocked(idx))
       {
         mActiveVehicleIndexes.Add(idx);
       }

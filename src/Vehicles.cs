@@ -38,7 +38,7 @@ public static class Vehicles
   /// <summary>
   /// The start vehicle is always unlocked; the others once the hub has saved them as unlocked.
   /// </summary>
-  public static bool GetIsVehilceUnlocked(int inIndex)
+  public static bool GetIsVehicleUnlocked(int inIndex)
   {
     return inIndex == sStartVehicleIndex
       || NoStats.Instance().GetBoolStat("IsVehicleUnlocked" + kNames[inIndex]).value;

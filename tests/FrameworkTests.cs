@@ -129,13 +129,13 @@ public class FrameworkTests
   public void StartVehicleIsAlwaysUnlockedAndAnotherOnceSaved()
   {
     string folder = NewWorld();
-    Assert.True(Vehicles.GetIsVehilceUnlocked(Vehicles.sStartVehicleIndex));
-    Assert.False(Vehicles.GetIsVehilceUnlocked(1));
+    Assert.True(Vehicles.GetIsVehicleUnlocked(Vehicles.sStartVehicleIndex));
+    Assert.False(Vehicles.GetIsVehicleUnlocked(1));
 
     NoStats.Instance().GetBoolStat("IsVehicleUnlocked" + Vehicles.kNames[1]).SetStat(true, true);
     StandIn.SetPersistentDataPath(folder);
-    Assert.True(Vehicles.GetIsVehilceUnlocked(1));
-    Assert.False(Vehicles.GetIsVehilceUnlocked(2));
+    Assert.True(Vehicles.GetIsVehicleUnlocked(1));
+    Assert.False(Vehicles.GetIsVehicleUnlocked(2));
   }
 
   [Fact]

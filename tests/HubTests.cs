@@ -280,7 +280,7 @@ public class HubTests
 
     ClickAndWait("UnlockButton");
     Assert.Equal(50, Stat("Coins"));
-    Assert.False(Vehicles.GetIsVehilceUnlocked(2));
+    Assert.False(Vehicles.GetIsVehicleUnlocked(2));
     Assert.False(HubChild("NewVehicle").activeSelf);
   }
 
@@ -296,7 +296,7 @@ public class HubTests
     ClickAndWait("UnlockButton");
     Host.Program.Wait(3.5f);
     ClickAndWait("UnlockButton");
-    Assert.True(Vehicles.GetIsVehilceUnlocked(2));
+    Assert.True(Vehicles.GetIsVehicleUnlocked(2));
     Assert.Equal(scale, panel.localScale);
   }
 

@@ -274,7 +274,7 @@ public class LibraryTests
         AssertNear(Vector3.forward, surface.mOutForward);
         AssertNear(Vector3.right, surface.mOutRight);
         AssertNear(Vector3.up, surface.mOutUp);
-        AssertNear(new Vector3(11.5f, 1, 4), strip.mOutFrountUPos);
+        AssertNear(new Vector3(11.5f, 1, 4), strip.mOutFrontUPos);
         AssertNear(new Vector3(11.5f, 1, 2), strip.mOutBackUPos);
         // The curve's length, summed over the same 100 steps outside the code.
         Assert.Equal(6.50502f, smooth.centerLineDis, 3);
@@ -297,7 +297,7 @@ public class LibraryTests
             AssertNear(new Vector3(10 + 3 * inside.x, 0, 6 * inside.y), smooth.GetCatmullSurfacePos(uv));
         }
         Assert.Equal(6f, smooth.centerLineDis, 3);
-        AssertNear(new Vector3(13, 0, 2), strip.mOutFrountUPos);
+        AssertNear(new Vector3(13, 0, 2), strip.mOutFrontUPos);
         AssertNear(new Vector3(13, 0, 0), strip.mOutBackUPos);
     }
 
