@@ -34,10 +34,10 @@ public class HudMessage : MonoBehaviour
     // mT rises by half of deltaTime, so the message stays up for one second of real time.
     mT          += kTime * Time.deltaTime;
     // Reaches full scale at mT of 1/15, about the first 0.13 seconds, then holds until hiding.
-    float intert = ( ( mT * 7.5f ) / kTime );
-    intert       = Mathf.Clamp( intert, 0.0f, 1.0f );
-    mMessageScale.x = NoMathFx.Berp( 0.0f, 1.0f, intert );
-    mMessageScale.y = NoMathFx.Berp( 0.0f, 1.0f, intert );
+    float t = ( ( mT * 7.5f ) / kTime );
+    t       = Mathf.Clamp( t, 0.0f, 1.0f );
+    mMessageScale.x = NoMathFx.Berp( 0.0f, 1.0f, t );
+    mMessageScale.y = NoMathFx.Berp( 0.0f, 1.0f, t );
     mMessageScale.z = 1.0f;
     mMessageText.rectTransform.localScale = mMessageScale;
 

@@ -38,11 +38,11 @@ public static class NoUtilPhysics
 		if(c is BoxCollider) return BoxVolume(Vector3.Scale((c as BoxCollider).size,scale));			
 		else if(c is MeshCollider) return BoxVolume(c.bounds.extents*2f);			
 		// Radii take the largest scale, as a sphere stays round however its transform is scaled.
-		float ums = Mathf.Max(scale.x, scale.y, scale.z);
-		if(c is SphereCollider) return SphereVolume((c as SphereCollider).radius * ums);			
+		float maxScale = Mathf.Max(scale.x, scale.y, scale.z);
+		if(c is SphereCollider) return SphereVolume((c as SphereCollider).radius * maxScale);			
 		// direction 0, 1 or 2 picks the x, y or z scale for the capsule's length axis.
-		if(c is CapsuleCollider){ CapsuleCollider cc = (c as CapsuleCollider); return CapsuleVolume(cc.height * scale[cc.direction],cc.radius * ums); }			
-		if(c is CharacterController){ CharacterController cc = (c as CharacterController); return CapsuleVolume(cc.height * scale.y,cc.radius * ums); }
+		if(c is CapsuleCollider){ CapsuleCollider cc = (c as CapsuleCollider); return CapsuleVolume(cc.height * scale[cc.direction],cc.radius * maxScale); }			
+		if(c is CharacterController){ CharacterController cc = (c as CharacterController); return CapsuleVolume(cc.height * scale.y,cc.radius * maxScale); }
 		Debug.Log( "Invalid attempt to get volume of " + c.GetType().Name, c.gameObject);
 		return 0f;
 	}
@@ -97,8 +97,8 @@ public static class NoUtilPhysics
 		inResults.mVelA = inSphereAVel;
 		inResults.mVelB = inSphereBVel;
 		
-		Vector3 logWayPos = inResults.mPosA; // for penetraiton case		
-		Vector3 savedWayPos = inResults.mPosB; // for penetraiton case
+		Vector3 endPosA = inResults.mPosA; // for penetraiton case		
+		Vector3 endPosB = inResults.mPosB; // for penetraiton case
 		// Shift A's end position by B's displacement, so the test runs in B's frame with B at rest
 		// and A moving by the relative displacement.
 		inResults.mPosA -= (inResults.mPosB - inSphereBPos0);
@@ -109,7 +109,7 @@ public static class NoUtilPhysics
 		// A relative travel shorter than the surface gap cannot reach B this step.
 		if(numDistance < distance)
 		{
-			inResults.mPosA = logWayPos; return false; // must be there
+			inResults.mPosA = endPosA; return false; // must be there
 		}
 				
 		Vector3 normalizedPosARay = Vector3.Normalize(inResults.mPosA - inSphereAPos0);
@@ -119,7 +119,7 @@ public static class NoUtilPhysics
 		float dot = Vector3.Dot(normalizedPosARay,centerDifferenceBF);		
 		if(dot <= 0f)
 		{
-			inResults.mPosA = logWayPos; return false; // must be ahead
+			inResults.mPosA = endPosA; return false; // must be ahead
 		}
 		
 		float i1 = centerDifferenceBF.magnitude;
@@ -132,7 +132,7 @@ public static class NoUtilPhysics
 		// radii, the path never touches B.
 		if(i4 >= i5)
 		{			
-			inResults.mPosA = logWayPos; return false;
+			inResults.mPosA = endPosA; return false;
 		}
 		
 		//pythagorean, arsinus
@@ -140,7 +140,7 @@ public static class NoUtilPhysics
 		float h2 = i5 - i4;
 		if(h2 < 0f)
 		{			
-			inResults.mPosA = logWayPos; return false; // float close?
+			inResults.mPosA = endPosA; return false; // float close?
 		}
 		
 		// Distance along the path to first contact. Example: B's center 5 straight ahead and radii
@@ -159,7 +159,7 @@ public static class NoUtilPhysics
 		if(distanceRay < distanceTravelResult)
 		{			
 			//sphere is going to miss the target
-			inResults.mPosA = logWayPos; return false; 
+			inResults.mPosA = endPosA; return false; 
 		}
 		
 		float distanceRay2 = Vector3.Distance(inSphereAPos0,inResults.mPosA);
@@ -170,7 +170,7 @@ public static class NoUtilPhysics
 		float distanceScale = (distanceTravelResult / distanceRay2);
 		 
 		//all results 
-		inResults.mPosA = inSphereAPos0 + ((logWayPos - inSphereAPos0) * (distanceScale));
+		inResults.mPosA = inSphereAPos0 + ((endPosA - inSphereAPos0) * (distanceScale));
 		inResults.mPosB = inSphereBPos0 + ((inResults.mPosB - inSphereBPos0) * (distanceScale));
 
 		inResults.mVelA = inSphereAVel; 
@@ -178,8 +178,8 @@ public static class NoUtilPhysics
 		
 		//world velocity by impact direction		
 		Vector3 normalizedXYZ = (Vector3.Normalize(inResults.mPosB - inResults.mPosA));
-		Vector3 posA4 = ((logWayPos - inResults.mPosA));
-		Vector3 posB4 = ((savedWayPos - inResults.mPosB));
+		Vector3 posA4 = ((endPosA - inResults.mPosA));
+		Vector3 posB4 = ((endPosB - inResults.mPosB));
 		
 		float scalarForceA = Vector3.Dot( posA4,normalizedXYZ);
 		float scalarForceB = Vector3.Dot( posB4,normalizedXYZ);
